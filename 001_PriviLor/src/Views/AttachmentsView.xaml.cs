@@ -1,0 +1,81 @@
+using PriviLor.WebServices;
+using System;
+using System.CodeDom.Compiler;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace PriviLor.Views
+{
+  [XamlCompilation(XamlCompilationOptions.Compile)]
+  public partial class AttachmentsView : ContentPage
+  {
+    private AttachmentService m_service;
+    private int m_attachmentId;
+    private string m_location;
+    private Stream m_stream;
+
+    public AttachmentsView(int attachmentId, string location)
+    {
+      InitializeComponent();
+      m_attachmentId = attachmentId;
+      m_location = location;
+      this.Appearing += AttachmentView_Appearing;
+      this.Disappearing += AttachmentView_Disappearing;
+    }
+
+    private void AttachmentView_Disappearing(object sender, EventArgs e)
+    {
+      // The handler is detached the first time it runs, so a later disappearance does not dispose
+      // the stream again.
+      this.Disappearing -= AttachmentView_Disappearing;
+      if (m_stream != null)
+      {
+        m_stream.Dispose();
+      }
+    }
+
+    private async void AttachmentView_Appearing(object sender, EventArgs e)
+    {
+      // The service is created once and reused when the page appears again.
+      if (m_service == null)
+      {
+        m_service = new AttachmentService(EnviApp.Settings, AuThreadService.SyncroContext);
+      }
+
+      byte[] imageData = await m_service.GetAttachmentImageByIdInRowWhereAsync(m_attachmentId, m_location);
+
+      // A null or empty response means no usable image, so the user is warned and the page is
+      // popped instead of showing a blank image.
+      if (imageData == null || imageData.Length == 0)
+      {
+        DisplayAlert("INVALID IMAGE", "INVALID IMAGE! ATTACHMENT IS IN UNSUPPORTED FORMAT!", "Ok");
+        await Navigation.PopAsync();
+        return;
+      }
+
+      m_stream = new MemoryStream(imageData, false);
+
+      // The factory hands back the same stream on every call, so the image can be read only once;
+      // the stream is disposed when the page disappears.
+      ImageSource source = ImageSource.FromStream(() => m_stream);
+      this.image.Source = source;
+    }
+
+    public bool IsCreateSupported
+    {
+      get { return false; }
+    }
+
+    public void PopupCreatePage()
+    {
+      throw new NotImplementedException();
+    }
+
+    public void PopupNotesPage(int noteType)
+    {
+      throw new NotImplementedException();
+    }
+  }
+}

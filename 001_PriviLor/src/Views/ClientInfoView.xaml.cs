@@ -1,0 +1,291 @@
+using PriviLor.ClientModels;
+using PriviLor.DataAccess;
+using PriviLor.Helpers;
+using PriviLor.Interface;
+using PriviLor.Model;
+using PriviLor.Pages;
+using PriviLor.ServiceModels;
+using PriviLor.Shared;
+using PriviLor.WebServices;
+using Newtonsoft.Json;
+using Plugin.Media;
+using Plugin.Media.Abstractions;
+using Plugin.Permissions;
+using Plugin.Permissions.Abstractions;
+using System;
+
+using Xamarin.Forms;
+using AR = PriviLor.DataAccess;
+namespace PriviLor.Views
+{
+    public partial class ClientInfoView : ContentPage, ICommonView
+    {
+        private Av_Client m_client;
+        /// <summary>
+        /// Used when the client is known; the parameterless constructor loads the first stored
+        /// client instead.
+        /// </summary>
+        public ClientInfoView(Av_Client client)
+        {
+            InitializeComponent();
+            m_client = client;
+            Icon = ExpectConstants.Icons.PageMenu;
+
+            var menuItem = new ToolbarItem
+            {
+                IconImageSource = ExpectConstants.Icons.InfoIcon
+            };
+            menuItem.Clicked += ToolbarItem_Clicked;
+            this.ToolbarItems.Add(menuItem);
+
+        }
+        private async void ToolbarItem_Clicked(object sender, EventArgs e)
+        {
+
+            // The info button shows the first stored notification without marking it as read.
+            AR.NotificationAccess ar = new AR.NotificationAccess();
+            var doc = ar.GetFirstNotification();
+            if (doc != null)
+            {
+                string message = doc.Message;
+                showInfoDetails(message);
+            }
+
+
+
+
+        }
+        private async void showInfoDetails(string message)
+        {
+            var oncall = new InfoDetailsView(message);
+            await Navigation.PushAsync(oncall, true);
+
+        }
+        public ClientInfoView()
+        {
+            // Any failure while loading the stored client wipes local tables and saved settings
+            // and sends the user back to login.
+            try
+            {
+                InitializeComponent();
+
+                var client = new LibraryAccess().GetFirstClient();
+                m_client = client;
+
+                Icon = ExpectConstants.Icons.PageMenu;
+
+                var menuItem = new ToolbarItem
+                {
+                    IconImageSource = ExpectConstants.Icons.InfoIcon
+                };
+                menuItem.Clicked += ToolbarItem_Clicked;
+                this.ToolbarItems.Add(menuItem);
+            }
+            catch (Exception ee)
+            {
+                AccessBase ac = new AccessBase();
+                ac.DropTables();
+                // GeneralSettings holds the serialized AuthToken, so clearing it forces a fresh
+                // sign-in.
+                Settings.GeneralSettings = "";
+
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    Application.Current.MainPage = new LoginPage();
+                    Navigation.PopAsync().ConfigureAwait(false);
+
+                });
+
+            }
+
+        }
+        /// <summary>
+        /// Limits AlwaysShow notifications to once per page instance rather than on every
+        /// appearance.
+        /// </summary>
+        private bool notifShow = false;
+       
+        protected override void OnAppearing()
+        {
+            BindingContext = m_client;
+            // A file name ending in "Profile.jpg" marks a photo taken in the app, which decides
+            // whether take or delete is offered.
+            if (m_client.WomanImage.File.EndsWith("Profile.jpg"))
+            {
+                takePhoto.IsVisible = false;
+
+            }
+            else
+            {
+
+                deletePhoto.IsVisible = false;
+
+            }
+
+            // OnAppearing repeats, so the tap handlers are attached only once to avoid several
+            // firing per tap.
+            if (takePhoto.GestureRecognizers.Count == 0)
+            {
+                takePhoto.GestureRecognizers.Add(new TapGestureRecognizer()
+                {
+                    Command = new Command(() => ItemNewClicked())
+                });
+            }
+
+            if (deletePhoto.GestureRecognizers.Count == 0)
+            {
+                deletePhoto.GestureRecognizers.Add(new TapGestureRecognizer()
+                {
+                    Command = new Command(() => DeletePhotoClicked())
+                });
+            }
+            AR.NotificationAccess ar = new AR.NotificationAccess();
+
+            var doc = ar.GetFirstNotification();
+            if (doc != null)
+            {
+                if (doc.AlwaysShow && !notifShow)
+                {
+                    // Paragraph closers become line breaks for plain-text display.
+                    string message = doc.Message.Replace("</P>",System.Environment.NewLine);
+                    showInfoDetails(message);
+                    notifShow = true;
+                }
+                else if (doc.Created > doc.ClientReadTime || doc.ClientReadTime == null)
+                {
+                    string message = doc.Message.Replace("</P>", System.Environment.NewLine);
+                    showInfoDetails(message);
+
+                    doc.ClientReadTime = DateTime.Now;
+                    // The local read time is stored before the server call, so a failed call still
+                    // suppresses the notice locally.
+                    ar.UpdateLocalItemAsync<Av_Notification>(doc);
+
+                    try {
+
+                        // Any failure reporting the read to the server, including missing
+                        // settings, is swallowed.
+                        AuthToken token = JsonConvert.DeserializeObject<AuthToken>(Settings.GeneralSettings);
+                        var service = new LibraryService(token);
+                        service.UpdateNotificationRead();
+                    }
+                    catch
+                    {
+
+                    }
+                }
+            }
+        }
+
+        public async void ItemNewClicked()
+        {
+            var cameraStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Camera);
+            var storageStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
+            // Both camera and storage are needed; permission is requested only when either is not
+            // granted.
+            if (cameraStatus != PermissionStatus.Granted || storageStatus != PermissionStatus.Granted)
+            {
+                var results = await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Camera, Permission.Storage });
+                cameraStatus = results[Permission.Camera];
+                storageStatus = results[Permission.Storage];
+            }
+
+            if (cameraStatus == PermissionStatus.Granted && storageStatus == PermissionStatus.Granted)
+            {
+                await CrossMedia.Current.Initialize();
+
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
+                {
+                    DisplayAlert("No Camera", ":( No camera available.", "OK"); return;
+                }
+
+
+                var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                {
+                    Name = $"Profile.jpg",
+                    Directory = $"{m_client.ClientID}{m_client.MidwifeID}",
+                    AllowCropping = true,
+                    PhotoSize = PhotoSize.Medium,
+                    RotateImage = false,
+                    SaveToAlbum = false
+                });
+
+                // A null result means the user cancelled the camera.
+                if (file != null)
+                {
+                    DependencyService.Get<ISaveAndLoad>().SaveClientImageFile(file.Path);
+
+
+
+                    var docModel = BindingContext as Av_Client;
+                    if (docModel != null)
+                    {
+                        docModel.WomanImage = new FileImageSource { File = file.Path };
+                        deletePhoto.IsVisible = true;
+                         takePhoto.IsVisible = false;
+                    }
+
+                }
+
+
+            }
+            else
+            {
+                await DisplayAlert("Error", "Photo option not available", "Cancel");
+            }
+
+
+        }
+        public async void DeletePhotoClicked()
+        {
+            var docModel = BindingContext as Av_Client;
+            if (docModel != null)
+            {
+                // Only in-app photos are deleted; any other image is left untouched.
+                if (docModel.WomanImage.File.EndsWith("Profile.jpg"))
+                {
+                    DependencyService.Get<ISaveAndLoad>().DeleteFile(docModel.WomanImage.File);
+                    deletePhoto.IsVisible = false;
+                    takePhoto.IsVisible = true;
+                }
+            }
+        }
+        public async void OnPhoneTapped(object sender, EventArgs e)
+        {
+            var number = sender as Label;
+
+            // The tapped label's text is the number dialled; an empty label does nothing.
+            if (!string.IsNullOrEmpty(number.Text))
+            {
+
+                bool canStart = await DisplayAlert("Dial a Number", "Call " + number.Text + "?", "Yes", "No");
+                if (canStart)
+                {
+                    var dialer = DependencyService.Get<IDialer>();
+                    if (dialer != null)
+                        dialer.Dial(number.Text);
+                }
+
+
+            }
+        }
+
+        /// <summary>
+        /// Left empty because IsCreateSupported is false, so the "New" button never calls it for
+        /// this tab.
+        /// </summary>
+        public void PopupCreatePage()
+        {
+            
+        }
+
+        public void PopupNotesPage(int noteType)
+        {
+            var detailsPage = new ComposeNotes(m_client, noteType);
+            this.Navigation.PushAsync(detailsPage);
+        }
+
+        public bool IsCreateSupported { get { return false; } }
+   
+    }
+}

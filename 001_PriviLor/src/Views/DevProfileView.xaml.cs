@@ -1,0 +1,45 @@
+using PriviLor.ServiceModels;
+using System;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using PriviLor.DataAccess;
+using PriviLor.ViewModels;
+
+namespace PriviLor.Views
+{
+    public partial class DevProfileView : CarouselPage
+    {
+        int ClientID { get; set;}
+
+        public DevProfileView(Int32 CustClientId)
+        {
+            InitializeComponent();
+            // Must be set before InitializeItemViews, which builds the view model from this client
+            // ID.
+            ClientID = CustClientId;
+            InitializeItemViews();
+        }
+
+        /// <summary>
+        /// Called unawaited from the constructor, so pages are added after construction returns and
+        /// exceptions never reach the caller.
+        /// </summary>
+        private async void InitializeItemViews()
+        {
+            #region Bind ViewModel and add Pages
+            await Task.Run(() =>
+            {
+                DevprofileViewModel profileVM = new DevprofileViewModel(ClientID);
+                BindingContext = profileVM;
+
+                foreach (var viewPage in profileVM.Pages)
+                {
+                    this.Children.Add(viewPage);
+                }
+            });
+            #endregion Bind ViewModel and add Pages
+        }
+    }
+}

@@ -1,0 +1,216 @@
+using System;
+using System.IO;
+using Android.App;
+using Android.Content;
+using Android.Net;
+using Android.OS;
+
+using ScreenOrientation = Android.Content.PM.ScreenOrientation;
+
+using PriviLor.Droid;
+using PriviLor.Interface;
+using Xamarin.Forms;
+using static Xamarin.Forms.Forms;
+using Plugin.CurrentActivity;
+using Java.IO;
+using Android.Support.V4.Content;
+
+namespace PriviLor.Droid
+{
+	/// <summary>
+	/// Android side of the shared file service: picks profile pictures, attachments and documents
+	/// out of app folders and opens them in other apps.
+	/// </summary>
+	class SaveAndLoad : ISaveAndLoad
+	{
+        public string LoadClientImageFile(int clientId, int midwifeid)
+        {
+            string documentPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
+            // The folder name is the two ids joined with no separator, so client 12 with midwife 3
+            // gives "123", the same folder as client 1 with midwife 23.
+            string profileFilePath = documentPath + "/" + clientId.ToString() + midwifeid.ToString() + "/Profile.jpg";
+            if (System.IO.File.Exists(profileFilePath))
+            {
+                return profileFilePath;
+            }
+            // An empty string, not null, tells the caller there is no stored profile picture.
+            return "";
+        }
+
+        public void LoadFile(string filePath)
+        {
+            string mimeType = "";
+
+            var extension = Path.GetExtension(filePath);
+            switch (extension.ToLower())
+            {
+                case ".txt":
+                    mimeType = "text/plain";
+                    break;
+                case ".doc":
+                case ".docx":
+                    mimeType = "application/msword";
+                    break;
+                case ".pdf":
+                    mimeType = "application/pdf";
+                    break;
+                case ".xls":
+                case ".xlsx":
+                    mimeType = "application/vnd.ms-excel";
+                    break;
+                case ".jpg":
+                case ".png":
+                case ".jpeg":
+                    mimeType = "image/jpeg";
+                    break;
+                default:
+                    mimeType = "*/*";
+                    break;
+            }
+            
+
+            Java.IO.File file = new Java.IO.File(filePath);
+            file.SetReadable(true);
+            // The authority must match the file provider declared for this package, built here as
+            // the package name plus ".fileprovider"; GetUriForFile throws if the path lies outside
+            // the paths that provider shares.
+            Android.Net.Uri uri = FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.PackageName + ".fileprovider", file);
+     
+            Intent intent = new Intent();
+            intent.SetFlags(ActivityFlags.NewTask);
+            // SetFlags replaces the flags rather than adding to them, so after this line only
+            // GrantReadUriPermission is set.
+            intent.SetFlags(ActivityFlags.GrantReadUriPermission);
+            intent.SetAction(Intent.ActionView);
+            intent.SetDataAndType(uri, mimeType);
+            Forms.Context.StartActivity(intent);
+        }
+
+        public void DeleteFile(string filename)
+        {
+            // Missing files are skipped and a failed delete is swallowed, so this never throws to
+            // the caller.
+            if (System.IO.File.Exists(filename))
+            {
+                try
+                {
+                    System.IO.File.Delete(filename);
+                }
+                catch (Exception)
+                {
+
+                    
+                }
+            }
+        }
+
+        public void SaveClientImageFile(string filePath)
+        {
+            if (System.IO.File.Exists(filePath))
+            {
+                // The picture's parent folder name is reused under MyPictures, so the copy keeps
+                // the same folder name that LoadClientImageFile looks up.
+                var mobileFoldername = Directory.GetParent(filePath);
+                string personalFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
+                var sofistFolder = Path.Combine(personalFolder, mobileFoldername.Name);
+                if (!Directory.Exists(sofistFolder))
+                {
+                    Directory.CreateDirectory(sofistFolder);
+                }
+                var tempProfilepath = Path.Combine(sofistFolder, Path.GetFileName(filePath));
+                // Overwrites an earlier copy with the same name.
+                System.IO.File.Copy(filePath, tempProfilepath, true);
+                if (System.IO.File.Exists(tempProfilepath))
+                {
+                    // The whole source folder, with anything else in it, is removed once the copy
+                    // exists.
+                    Directory.Delete(Directory.GetParent(filePath).FullName, true);
+                }
+
+
+                Java.IO.File file = new Java.IO.File(tempProfilepath);
+                file.SetReadable(true, false);
+                file.SetWritable(true, false);
+            }
+        }
+
+        public string SaveTextToFile(string filename, string text)
+        {
+            string personalFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+            var filePath = CombineWithinFolder(personalFolder, filename);
+
+            // The text must be Base64; anything else throws FormatException before a file is
+            // written.
+            byte[] bytesArr = System.Convert.FromBase64String(text);
+            System.IO.File.WriteAllBytes(filePath, bytesArr);
+
+            if (System.IO.File.Exists(filePath))
+            {
+                try
+                {
+                    Java.IO.File file = new Java.IO.File(filePath);
+                    file.SetReadable(true, false);
+                    Android.Net.Uri uriFileProfile = Android.Net.Uri.FromFile(file);
+                    Intent intentProfile = new Intent(Intent.ActionView);
+                    intentProfile.SetDataAndType(uriFileProfile, "image/*");
+                    intentProfile.SetFlags(ActivityFlags.GrantReadUriPermission | ActivityFlags.NewDocument | ActivityFlags.NewTask);
+                    // Failures to show the viewer are swallowed; the file stays written.
+                    Forms.Context.StartActivity(Intent.CreateChooser(intentProfile, "Select App"));
+                }
+                catch (Exception)
+                {
+                }
+            }
+
+            // Always returns an empty string, not the written path.
+            return string.Empty;
+        }
+
+        public string SaveAttachmentToFile(string filename, byte[] bytes, int m_attachmentId)
+        {
+            var personalFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
+            // Each attachment gets its own folder named by its id, so equal file names from
+            // different attachments do not clash.
+            personalFolder = Path.Combine(personalFolder, Android.OS.Environment.DirectoryDownloads, m_attachmentId.ToString());
+            if (!Directory.Exists(personalFolder))
+            {
+                Directory.CreateDirectory(personalFolder);
+            }
+            // Rejects names such as "../x" that would resolve outside the folder.
+            var filePath = CombineWithinFolder(personalFolder, filename);
+            System.IO.File.WriteAllBytes(filePath, bytes);
+            Java.IO.File file = new Java.IO.File(filePath);
+            file.SetReadable(true, false);
+            file.SetWritable(true, false);
+
+            return filePath;
+        }
+
+        private static string CombineWithinFolder(string folder, string fileName)
+        {
+            // Both paths are made absolute before comparing, so ".." segments are resolved first;
+            // an empty or null folder counts as the current directory.
+            var basePath = Path.GetFullPath(string.IsNullOrEmpty(folder) ? "." : folder);
+            var fullPath = Path.GetFullPath(Path.Combine(basePath, fileName));
+            // The trailing separator stops a sibling like "/data/docs2" from matching the base
+            // "/data/docs".
+            var prefix = basePath.EndsWith(Path.DirectorySeparatorChar.ToString()) ? basePath : basePath + Path.DirectorySeparatorChar;
+            if (!fullPath.StartsWith(prefix, StringComparison.Ordinal))
+            {
+                throw new ArgumentException("The file name must refer to a file inside its folder.", nameof(fileName));
+            }
+            // The checked name is joined to the folder as given, not to the absolute path.
+            return Path.Combine(folder, fileName);
+        }
+    }
+
+
+    public class AppSettings : IAppSettings
+    {
+        public bool IsAustralia => false;
+
+        public string WebserverProtocol => "https";
+        public string WebserverUrl => "clientportal-au.example";
+        public int Port => 443;
+    }
+}

@@ -1,0 +1,49 @@
+using Android.Graphics;
+using Android.Widget;
+using Android.App;
+using PriviLor.Converters;
+using Android.Views;
+
+namespace PriviLor.Droid
+{
+    /// <summary>
+    /// Measures how tall text will be when wrapped to a given width.
+    /// </summary>
+    public class TextMeter : ITextMeter
+    {
+        private Typeface textTypeface;
+
+        public double MeasureTextSize(string text, double width, double fontSize, string fontName = null)
+        {
+            TextView tv = new TextView(Application.Context);
+            tv.Typeface = GetTypeface(fontName);
+            tv.SetText(text, TextView.BufferType.Normal);
+            // The font size is taken in pixels, not scaled units.
+            tv.SetTextSize(Android.Util.ComplexUnitType.Px, (float)fontSize);
+
+            // AtMost lets the text wrap at the width while the height stays unbounded.
+            int widthSpec = View.MeasureSpec.MakeMeasureSpec((int)width, MeasureSpecMode.AtMost);
+            int heigthSpec = View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified);
+            tv.Measure(widthSpec, heigthSpec);
+
+            return tv.MeasuredHeight;
+        }
+
+        private Typeface GetTypeface(string fontName)
+        {
+            if (fontName == null)
+            {
+                return Typeface.Default;
+            }
+
+            // Only the first font name is cached; a later call with a different name still gets
+            // the first typeface.
+            if (textTypeface == null)
+            {
+                textTypeface = Typeface.Create(fontName, TypefaceStyle.Normal);
+            }
+
+            return textTypeface;
+        }
+    }
+}
