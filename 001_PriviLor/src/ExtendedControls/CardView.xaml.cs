@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PriviLor.ServiceModels;
 using System.Collections.ObjectModel;
-using PriviLor.Models;
 using PriviLor.Views;
 using PriviLor.ViewModels;
 

@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using PriviLor.Models;
 using PriviLor.Views;
 using PriviLor.ServiceModels;
 using PriviLor.ViewModels;

@@ -40,6 +40,24 @@ namespace PriviLor.Shared
 
 
         /// <summary>
+        /// The ids of the menu's pages, as MasterPage's switch opens them.
+        /// </summary>
+        public enum Pages
+        {
+            ClientInfoPage = 1,
+            AntenatalPage = 2,
+            LabPage = 3,
+            NotesPage = 4,
+            PostnatalPage = 5,
+            CarePlanPage = 6,
+            AppointmentsPage = 7,
+            SettingsPage = 10,
+            SyncPage = 11,
+            AboutPage = 12,
+            AttachmentListPage = 13
+        }
+
+        /// <summary>
         /// The numbers are fixed and not sequential at the end, so reorder or insert only by giving
         /// explicit values.
         /// </summary>

@@ -1,33 +1,32 @@
-using System.Collections.Generic;
-
-using Xamarin.Forms;
-
-using Newtonsoft.Json;
-
-using PriviLor.ClientModels;
-using PriviLor.Helpers;
-using PriviLor.Interface;
+using PriviLor.DataAccess;
 using PriviLor.ServiceModels;
-using PriviLor.Shared;
-using PriviLor.WebServices;
+using System.Collections.ObjectModel;
 
-namespace PriviLor.ViewModels {
-    public class AttachmentViewModel {
-        public List<AttachmentListItem> Attachments { get; private set; }
+namespace PriviLor.ViewModels
+{
+    class AttachmentViewModel : BaseViewModel
+    {
+        int m_clientId;
+        public ObservableCollection<Av_Attachment> Attachments { get; set; }
 
         /// <summary>
-        /// Builds the list once, at construction, from local rows whose ClientID matches.
+        /// Loads synchronously in the constructor; the collection is created before loading so it
+        /// is never null.
         /// </summary>
-        public AttachmentViewModel(int? clientId) {
-            var LocalDbService = DependencyService.Get<IDataAccess>();
-            string sql = @"SELECT av_attachments.* FROM av_attachments ";
-            sql += $"WHERE av_attachments.ClientID = {clientId}";
-            IEnumerable<Av_Attachment> temp = LocalDbService.Query<Av_Attachment>(sql);
-            // The list is never null; it is empty when no rows match.
-            Attachments = new List<AttachmentListItem>();
+        public AttachmentViewModel(int clientId)
+        {
+            m_clientId = clientId;
+            Attachments = new ObservableCollection<Av_Attachment>();
+            InitializeData();
+        }
 
-            foreach (Av_Attachment att in temp) {
-                Attachments.Add(new AttachmentListItem(att));
+        private void InitializeData()
+        {
+            var access = new AttachmentAccess();
+            // Items are added in the order the access class returns them, with no sorting here.
+            foreach (var attachment in access.GetAllItems(m_clientId))
+            {
+                Attachments.Add(attachment);
             }
         }
     }

@@ -1,5 +1,3 @@
-using PriviLor.Controllers;
-using PriviLor.Repository;
 using PriviLor.ServiceModels;
 using PriviLor.Shared;
 using PriviLor.ViewModels;

@@ -1,3 +1,6 @@
+using Newtonsoft.Json;
+using PriviLor.ClientModels;
+using PriviLor.Helpers;
 using PriviLor.WebServices;
 using System;
 using System.CodeDom.Compiler;
@@ -41,10 +44,10 @@ namespace PriviLor.Views
       // The service is created once and reused when the page appears again.
       if (m_service == null)
       {
-        m_service = new AttachmentService(EnviApp.Settings, AuThreadService.SyncroContext);
+        m_service = new AttachmentService(JsonConvert.DeserializeObject<AuthToken>(Settings.GeneralSettings));
       }
 
-      byte[] imageData = await m_service.GetAttachmentImageByIdInRowWhereAsync(m_attachmentId, m_location);
+      byte[] imageData = await m_service.getAttachment(m_attachmentId);
 
       // A null or empty response means no usable image, so the user is warned and the page is
       // popped instead of showing a blank image.

@@ -11,8 +11,6 @@ using PriviLor.Interface;
 using PriviLor.ClientModels;
 using PriviLor.Shared;
 using System.Threading.Tasks;
-using PriviLor.ExtensionMethods;
-using PriviLor.DataQuery;
 
 namespace PriviLor.Views
 {

@@ -2,7 +2,6 @@ using PriviLor.ClientModels;
 using PriviLor.DataAccess;
 using PriviLor.Helpers;
 using PriviLor.Interface;
-using PriviLor.Model;
 using PriviLor.Pages;
 using PriviLor.ServiceModels;
 using PriviLor.Shared;

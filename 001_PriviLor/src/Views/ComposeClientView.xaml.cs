@@ -5,8 +5,6 @@ using System.Text;
 using PriviLor.DataAccess;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
-using PriviLor.Views.RenderWraper;
-using PriviLor.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PriviLor.ClientModels;

@@ -1,4 +1,3 @@
-using PriviLor.Controls;
 using PriviLor.DataAccess;
 using PriviLor.Helpers;
 using PriviLor.ServiceModels;

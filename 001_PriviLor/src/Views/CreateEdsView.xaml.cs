@@ -3,7 +3,6 @@ namespace PriviLor.Views
     using PriviLor.DataAccess;
     using PriviLor.ServiceModels;
     using PriviLor.Mobile;
-    using PriviLor.Mobile.Unit;
     using System;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;

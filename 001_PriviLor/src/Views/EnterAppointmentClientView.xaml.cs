@@ -1,9 +1,7 @@
 namespace PriviLor.Views
 {
     using PriviLor.DataAccess;
-    using PriviLor.DataModels;
     using PriviLor.Mobile;
-    using PriviLor.Mobile.Unit;
     using PriviLor.ServiceModels;
     using System;
     using System.Collections.Generic;

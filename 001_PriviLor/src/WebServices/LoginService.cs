@@ -27,7 +27,7 @@ namespace PriviLor.WebServices
             // Username and password are URL-encoded so that '&', '=' or spaces cannot split the
             // form fields.
             string encodedContent = string.Format("client_id={0}&username={1}&password={2}&grant_type=password",
-                                                  "CLIENT_ID_PLACEHOLDER",
+                                                  PriviLor.Shared.ExpectConstants.CLIENT_ID,
                                                   WebUtility.UrlEncode(username),
                                                   WebUtility.UrlEncode(password));
             var buff = Encoding.UTF8.GetBytes(encodedContent);

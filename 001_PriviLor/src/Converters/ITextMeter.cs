@@ -1,0 +1,7 @@
+namespace PriviLor.Converters
+{
+    public interface ITextMeter
+    {
+        double MeasureTextSize(string text, double width, double fontSize, string fontName = null);
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace PriviLor.Converters
+{
+    /// <summary>
+    /// A label for text such as care-plan comments.
+    /// </summary>
+    public class LinksLabel : Label
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace PriviLor.Interface
+{
+    public interface IDialer
+    {
+        void Dial(string number);
+    }
+}

@@ -1,0 +1,9 @@
+namespace PriviLor.Interface
+{
+    public interface IErrorLogs
+    {
+        string GetError { get; }
+
+        void RestErrorLog();
+    }
+}

@@ -1,0 +1,9 @@
+namespace PriviLor.Interface
+{
+    public interface INetworkConnection
+    {
+        bool IsConnected { get; }
+
+        void CheckNetworkConnection();
+    }
+}
