@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using PriviLor.Interface;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PriviLor.Droid.ErrorLogs))]
+
 namespace PriviLor.Droid
 {
     /// <summary>

@@ -1,6 +1,8 @@
 using Android.Net;
 using PriviLor.Interface;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PriviLor.Droid.NetworkConnectivity))]
+
 namespace PriviLor.Droid
 {
     class NetworkConnectivity : INetworkConnection

@@ -6,6 +6,8 @@ using PriviLor.Interface;
 using SQLite;
 using PriviLor.ServiceModels;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PriviLor.Droid.SQLite_Droid))]
+
 namespace PriviLor.Droid
 {
     /// <summary>

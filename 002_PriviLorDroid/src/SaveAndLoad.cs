@@ -15,6 +15,9 @@ using Plugin.CurrentActivity;
 using Java.IO;
 using Android.Support.V4.Content;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PriviLor.Droid.SaveAndLoad))]
+[assembly: Xamarin.Forms.Dependency(typeof(PriviLor.Droid.AppSettings))]
+
 namespace PriviLor.Droid
 {
 	/// <summary>
@@ -209,8 +212,9 @@ namespace PriviLor.Droid
     {
         public bool IsAustralia => false;
 
-        public string WebserverProtocol => "https";
-        public string WebserverUrl => "clientportal-au.example";
-        public int Port => 443;
+        // PRIVILOR_SERVER_PROTOCOL, _HOST and _PORT point the app at another server, such as one on this machine.
+        public string WebserverProtocol => System.Environment.GetEnvironmentVariable("PRIVILOR_SERVER_PROTOCOL") ?? "https";
+        public string WebserverUrl => System.Environment.GetEnvironmentVariable("PRIVILOR_SERVER_HOST") ?? "clientportal-au.example";
+        public int Port => int.Parse(System.Environment.GetEnvironmentVariable("PRIVILOR_SERVER_PORT") ?? "443");
     }
 }

@@ -4,6 +4,8 @@ using Android.App;
 using PriviLor.Converters;
 using Android.Views;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PriviLor.Droid.TextMeter))]
+
 namespace PriviLor.Droid
 {
     /// <summary>

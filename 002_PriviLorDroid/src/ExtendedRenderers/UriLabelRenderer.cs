@@ -11,6 +11,8 @@ using System.Drawing;
 using PriviLor.ExtendedControls;
 using PriviLor.WebServices;
 
+[assembly: ExportRenderer(typeof(PriviLor.ExtendedControls.UriLabel), typeof(PriviLor.Droid.ExtendedRenderers.UriLabelRenderer))]
+
 namespace PriviLor.Droid.ExtendedRenderers
 {
     /// <summary>
