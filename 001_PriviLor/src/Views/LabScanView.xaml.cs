@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PriviLor.Views
 {
-	[XamlFilePath("Views\\LabScanView.xaml")]
 	public partial class LabScanView : CarouselPage, ICommonView
 	{
         Av_Client m_client { get; set; }
