@@ -34,6 +34,9 @@ namespace Android.App
         /// </summary>
         public static Activity Start(Type activityType)
         {
+            // Android gives every app its own files folders; here they are the user's folders under HOME.
+            System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments, System.Environment.SpecialFolderOption.Create);
+            System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures, System.Environment.SpecialFolderOption.Create);
             return Invoke(() =>
             {
                 Activity activity = (Activity)System.Activator.CreateInstance(activityType);
