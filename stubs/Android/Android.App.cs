@@ -1,6 +1,5 @@
 // Stands in for Mono.Android (Android.App), which no registry here serves.
 using System;
-using System.Collections.Generic;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
