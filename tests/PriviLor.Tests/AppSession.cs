@@ -108,7 +108,7 @@ namespace PriviLor.Tests
                 }
                 if (DateTime.Now > end)
                 {
-                    throw new TimeoutException("Waited for " + what + "; shown: " + Page?.GetType().Name);
+                    throw new TimeoutException("Waited for " + what + "; shown: " + Page?.GetType().Name + " " + Run(() => Activity.CurrentPage.FindByName<Label>("prompt")?.Text));
                 }
                 Thread.Sleep(50);
             }
@@ -152,6 +152,12 @@ namespace PriviLor.Tests
             }
         }
 
+        /// <summary>Waits until the page's prompt label says the text.</summary>
+        public void WaitForPrompt(string text)
+        {
+            WaitFor(() => Activity.CurrentPage.FindByName<Label>("prompt").Text == text, "prompt " + text);
+        }
+
         /// <summary>The security code the server last "e-mailed".</summary>
         public string LastCode()
         {
@@ -170,7 +176,13 @@ namespace PriviLor.Tests
             WaitForPage<Pages.SecurityCodeVerificationPage>();
             Type("SecurityCode", LastCode());
             ClickText("Verify");
-            WaitFor(() => Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() is Pages.MasterPage, "MasterPage");
+            WaitForMasterPage();
+        }
+
+        /// <summary>Waits for the menu's page, over the sign-in pages or as the main page.</summary>
+        public Pages.MasterPage WaitForMasterPage()
+        {
+            return (Pages.MasterPage)WaitFor(() => Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() as Pages.MasterPage ?? Xamarin.Forms.Application.Current.MainPage as Pages.MasterPage, "MasterPage");
         }
 
         public void Dispose()
