@@ -56,8 +56,9 @@ namespace Xamarin.Forms.Platform.Android
             application.PropertyChanged += OnPagePropertyChanged;
             application.ModalPushed += (sender, e) => ShowPages();
             application.ModalPopped += (sender, e) => ShowPages();
-            ShowPages();
+            // Android starts the app (onStart) before the page is drawn and appears.
             application.SendStart();
+            ShowPages();
         }
 
         /// <summary>The app goes to the background.</summary>
