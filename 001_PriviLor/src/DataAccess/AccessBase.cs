@@ -218,7 +218,7 @@ namespace PriviLor.DataAccess
                 }
                 if (_sqlconnection.GetTableInfo("Av_ObHistoryDetails").Any())
                 {
-                    _sqlconnection.DropTable<Av_ObHistory>();
+                    _sqlconnection.DropTable<Av_ObHistoryDetails>();
                 }
                 if (_sqlconnection.GetTableInfo("Av_Appointment").Any())
                 {
