@@ -28,6 +28,7 @@ namespace PriviLor.DataAccess
 			{
 				_sqlconnection.CreateTable<Av_Client>(CreateFlags.AutoIncPK);
 			}
+			_sqlconnection.CreateTable<MidwifeProfile>(CreateFlags.AutoIncPK);
 		}
 
 		private void CreateNewColumns()

@@ -31,7 +31,7 @@ namespace PriviLor.ViewModels
             Appointments.Clear();
             
             var access = new AppointmentAccess();
-            var appointments = access.GetAllItems().OrderBy(u=>u.StartTime).AsEnumerable();
+            var appointments = access.GetAllItems(date).OrderBy(u=>u.StartTime).AsEnumerable();
             // If the client has no midwife, the filter is skipped and all appointments are shown.
             if (MyAppOnly)
             {
