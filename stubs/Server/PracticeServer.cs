@@ -163,7 +163,8 @@ namespace PriviLor.Server
                 });
             });
 
-            // {"Data": base64} of the file the user's attachment names, in the data folder.
+            // {"Data": base64} of the image file the user's attachment names, in the data folder;
+            // a file that is no PNG or JPEG image gives no data (the app shows images only).
             app.MapGet("/api/GetAttachment/{id:int}", (HttpContext ctx, int id) => Api(ctx, user =>
             {
                 var attachment = List(user, "MyAttachments").FirstOrDefault(a => (int?)a["AttachmentId"] == id);
@@ -171,7 +172,9 @@ namespace PriviLor.Server
                 if (file == null || !File.Exists(file))
                     return Results.NotFound();
 
-                return Json(new JsonObject { ["Data"] = Convert.ToBase64String(File.ReadAllBytes(file)) });
+                byte[] bytes = File.ReadAllBytes(file);
+                bool image = bytes.AsSpan().StartsWith(new byte[] { 0x89, 0x50, 0x4E, 0x47 }) || bytes.AsSpan().StartsWith(new byte[] { 0xFF, 0xD8, 0xFF });
+                return Json(new JsonObject { ["Data"] = image ? Convert.ToBase64String(bytes) : null });
             }));
         }
 

@@ -1,0 +1,264 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using System.Threading;
+using System.Text.Json.Nodes;
+using Newtonsoft.Json;
+using PriviLor.ClientModels;
+using PriviLor.DataAccess;
+using PriviLor.Helpers;
+using PriviLor.Views;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xunit;
+
+namespace PriviLor.Tests
+{
+    public class MenuPagesTests
+    {
+        [Fact]
+        public void MyDetailsShowsHerRecordAndHerUnreadNotificationOnce()
+        {
+            using (var session = new AppSession())
+            {
+                session.SignIn();
+                var info = session.WaitForPage<InfoDetailsView>();
+                Assert.Equal("<P>Holiday hours" + Environment.NewLine + "<P>The practice is closed from 24/12/2026 to 04/01/2027. For urgent care call your midwife's mobile." + Environment.NewLine, Html(session, info));
+                session.WaitFor(() => ServerNotifications().Contains("\"ClientReadTime\":null") ? null : "read", "read mark on the server");
+                session.WaitFor(() => new NotificationAccess().GetFirstNotification().ClientReadTime, "read mark on the phone");
+
+                var page = Open<ClientInfoView>(session, 1);
+                Assert.Contains("14 Harbour View Road, Northcote, Auckland 0627", Texts(session, page));
+                Assert.Contains("Dr Sarah Patel", Texts(session, page));
+
+                session.Run(() => ((IMenuItemController)page.ToolbarItems[0]).Activate());
+                info = session.WaitForPage<InfoDetailsView>();
+                Assert.Equal(2, session.Run(() => page.Navigation.NavigationStack.Count));
+                Assert.Equal("<P>Holiday hours</P><P>The practice is closed from 24/12/2026 to 04/01/2027. For urgent care call your midwife's mobile.</P>", Html(session, info));
+            }
+        }
+
+        [Fact]
+        public void AntenatalVisitsListsHerVisitsAndOpensOne()
+        {
+            using (var session = new AppSession())
+            {
+                session.SignIn();
+                Open<AntenatalListView>(session, 2);
+                var list = session.Find<ListView>("lv_Antenatal");
+                Assert.Equal(new[] { "17/11/2026 Antenatal visit", "20/10/2026 Antenatal visit", "22/09/2026 Antenatal visit", "25/08/2026 Booking visit" }, Cells(session, list));
+
+                var visit = Select<PreAntenatalSingleView>(session, list, 0);
+                var texts = Texts(session, visit);
+                foreach (string text in new[] { "Aroha Wilson", "17/11/2026", "18", "116/74", "64.5", "LOA", "Cephalic", "5", "150", "Present", "First movements felt last week." })
+                {
+                    Assert.Contains(text, texts);
+                }
+            }
+        }
+
+        [Fact]
+        public void AListPageWithNoRecordsSaysNothingToDisplay()
+        {
+            using (var session = new AppSession())
+            {
+                string file = Path.Combine(session.DataFolder, "data.json");
+                var data = JsonNode.Parse(File.ReadAllText(file));
+                data["Users"][0]["MyAntenatals"] = new JsonArray();
+                File.WriteAllText(file, data.ToJsonString());
+                session.SignIn();
+
+                var page = Open<AntenatalListView>(session, 2);
+                Assert.Equal(new[] { "Nothing to Display" }, Texts(session, page));
+            }
+        }
+
+        [Fact]
+        public void TestResultsListsHerLabAndScanNotesAndOpensOne()
+        {
+            using (var session = new AppSession())
+            {
+                session.SignIn();
+                Open<LabScanListView>(session, 3);
+                var list = session.Find<ListView>("lv_LabScan");
+                Assert.Equal(new[] { "24/11/2026 Anatomy scan", "08/09/2026 Dating scan", "03/09/2026 Booking bloods" }, Cells(session, list));
+
+                var note = Select<PreLabScanSingleView>(session, list, 0);
+                Assert.Equal(new[] { "date", "24/11/2026 09:30 AM", "note", "Normal fetal anatomy. Posterior placenta, not low lying. Liquor normal." }, Texts(session, note));
+            }
+        }
+
+        [Fact]
+        public void NotesListsHerOtherNotes()
+        {
+            using (var session = new AppSession())
+            {
+                session.SignIn();
+                var page = Open<NotesView>(session, 4);
+                session.WaitFor(() => page.Content is ScrollView, "notes");
+                Assert.Equal(new[]
+                {
+                    "Labour & Birth", "02/12/2026", "Phoned to talk about the birth plan: would like a water birth at the birthing unit, partner present.",
+                    "Antenatal", "22/09/2026", "Discussed nutrition, folic acid and iodine, food safety and exercise. Information pack given."
+                }, Texts(session, page));
+            }
+        }
+
+        [Fact]
+        public void PostnatalVisitsListsHerVisitsAndOpensOne()
+        {
+            using (var session = new AppSession())
+            {
+                session.SignIn();
+                Open<PostnatalListView>(session, 5);
+                var list = session.Find<ListView>("lv_Postnatal");
+                Assert.Equal(new[] { "08/04/2024 6 weeks: discharged to Well Child provider Clinic", "12/03/2024 Day 10: back to birth weight, mum well Home", "05/03/2024 Day 3: feeding well, baby 3.32 kg Home" }, Cells(session, list));
+
+                var visit = Select<PrePostnatalSingleView>(session, list, 2);
+                var texts = Texts(session, visit);
+                foreach (string text in new[] { "Aroha Wilson", "05/03/2024", "Day 3: feeding well, baby 3.32 kg", "Home", "02/03/2024" })
+                {
+                    Assert.Contains(text, texts);
+                }
+            }
+        }
+
+        [Fact]
+        public void CarePlansGroupsHerTopics()
+        {
+            using (var session = new AppSession())
+            {
+                session.SignIn();
+                Open<CarePlansView>(session, 6);
+                var list = session.Find<ListView>("listView");
+                Assert.Equal(new[]
+                {
+                    "Infant feeding", "17/11/2026 Breastfed her first baby for 9 months; wants to do the same. Lactation support at https://www.example.org/feeding",
+                    "Place of birth", "22/09/2026 Plans to give birth at the primary birthing unit. Transfer to hospital explained.",
+                    "Vitamin K", " To be discussed at the 28 week visit."
+                }, Cells(session, list));
+            }
+        }
+
+        [Fact]
+        public void AttachmentsListsHerFilesAndShowsTheImage()
+        {
+            using (var session = new AppSession())
+            {
+                session.SignIn();
+                Open<AttachmentsList>(session, 13);
+                var list = session.Find<ListView>("lv_Attachments");
+                Assert.Equal(new[] { "Anatomy scan image 11/24/2026 09:30:00", "Referral letter 09/03/2026 15:00:00" }, Cells(session, list));
+
+                Select<AttachmentsView>(session, list, 0);
+                var image = session.Find<Image>("image");
+                var source = (StreamImageSource)session.WaitFor(() => image.Source, "image");
+                var stream = new MemoryStream();
+                session.Run(() => source.Stream(CancellationToken.None).Result.CopyTo(stream));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(session.DataFolder, "attachment.png")), stream.ToArray());
+            }
+        }
+
+        [Fact]
+        public void AnAttachmentThatIsNoImageIsRefused()
+        {
+            using (var session = new AppSession())
+            {
+                session.SignIn();
+                Open<AttachmentsList>(session, 13);
+                var list = session.Find<ListView>("lv_Attachments");
+                session.Run(() => list.SelectedItem = ((IEnumerable)list.ItemsSource).Cast<object>().ElementAt(1));
+                session.WaitForAlert("INVALID IMAGE");
+                session.WaitForPage<AttachmentsList>();
+            }
+        }
+
+        [Fact]
+        public void AboutShowsTheAppVersion()
+        {
+            using (var session = new AppSession())
+            {
+                session.SignIn();
+                var page = Open<AboutView>(session, 12);
+                string version = typeof(Droid.MainActivity).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion;
+                Assert.Equal("v" + version, Texts(session, page)[0]);
+            }
+        }
+
+        /// <summary>Taps the menu item and waits for its page.</summary>
+        private static T Open<T>(AppSession session, int id) where T : Page
+        {
+            var master = session.WaitForMasterPage();
+            session.Run(() =>
+            {
+                var list = ((MenuView)master.Master).ListView;
+                list.SelectedItem = ((IEnumerable)list.ItemsSource).Cast<ExpectMenuItem>().First(item => item.Id == id);
+            });
+            return session.WaitForPage<T>();
+        }
+
+        private static T Select<T>(AppSession session, ListView list, int index) where T : Page
+        {
+            session.Run(() => list.SelectedItem = ((IEnumerable)list.ItemsSource).Cast<object>().ElementAt(index));
+            return session.WaitForPage<T>();
+        }
+
+        /// <summary>The texts of the labels the element shows.</summary>
+        private static List<string> Texts(AppSession session, Element element)
+        {
+            return session.Run(() => Visible(element).OfType<Label>().Select(label => label.Text).ToList());
+        }
+
+        private static IEnumerable<Element> Visible(Element element)
+        {
+            if (element is VisualElement view && !view.IsVisible)
+            {
+                yield break;
+            }
+            yield return element;
+            foreach (Element child in ((IElementController)element).LogicalChildren)
+            {
+                foreach (Element descendant in Visible(child))
+                {
+                    yield return descendant;
+                }
+            }
+        }
+
+        /// <summary>The labels of each cell the list shows, a cell's texts joined by spaces.</summary>
+        private static List<string> Cells(AppSession session, ListView list)
+        {
+            return session.Run(() =>
+            {
+                var cells = new List<string>();
+                var items = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+                for (int i = 0; i < items.Count; i++)
+                {
+                    var group = list.IsGroupingEnabled ? items.GetGroup(i) : null;
+                    foreach (Cell cell in group == null ? new[] { items[i] } : new[] { group.HeaderContent }.Concat(Enumerable.Range(0, group.Count).Select(j => group[j])))
+                    {
+                        cells.Add(string.Join(" ", AppSession.All(((ViewCell)cell).View).OfType<Label>().Select(label => label.Text)));
+                    }
+                }
+                return cells;
+            });
+        }
+
+        private static string Html(AppSession session, InfoDetailsView page)
+        {
+            return session.Run(() => ((HtmlWebViewSource)page.FindByName<WebView>("myWebView").Source).Html);
+        }
+
+        /// <summary>Her notifications as the server has them now.</summary>
+        private static string ServerNotifications()
+        {
+            var client = new HttpClient();
+            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", JsonConvert.DeserializeObject<AuthToken>(Settings.GeneralSettings).access_token);
+            return client.GetStringAsync("http://127.0.0.1:" + Environment.GetEnvironmentVariable("PRIVILOR_SERVER_PORT") + "/api/MyNotifications").Result;
+        }
+    }
+}
