@@ -48,7 +48,16 @@ namespace PriviLor.Tests
             }
             foreach (string folder in Directory.GetDirectories(s_home))
             {
-                Directory.Delete(folder, true);
+                try
+                {
+                    Directory.Delete(folder, true);
+                }
+                catch (IOException)
+                {
+                    // The last run's app may still be writing there; its work ends shortly.
+                    Thread.Sleep(500);
+                    Directory.Delete(folder, true);
+                }
             }
             FormsApplicationActivity.Alerts.Clear();
             FormsApplicationActivity.OpenedUris.Clear();

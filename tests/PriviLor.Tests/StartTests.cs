@@ -25,7 +25,7 @@ namespace PriviLor.Tests
             {
                 session.SignIn();
                 session.Start();
-                session.WaitForPage<Views.ClientInfoView>();
+                Assert.Same(Xamarin.Forms.Application.Current.MainPage, session.WaitForMasterPage());
 
                 Settings.GeneralSettings = JsonConvert.SerializeObject(new AuthToken { access_token = "old", expires_in = 60, CreatedOn = DateTime.Now.AddMinutes(-2) });
                 session.Start();
