@@ -219,7 +219,7 @@ namespace PriviLor.Views
                     var docModel = BindingContext as Av_Client;
                     if (docModel != null)
                     {
-                        docModel.WomanImage = new FileImageSource { File = file.Path };
+                        docModel.WomanImage = new FileImageSource { File = DependencyService.Get<ISaveAndLoad>().LoadClientImageFile(docModel.ClientID, docModel.MidwifeID) };
                         deletePhoto.IsVisible = true;
                          takePhoto.IsVisible = false;
                     }
