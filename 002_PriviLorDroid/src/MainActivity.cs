@@ -112,10 +112,9 @@ namespace PriviLor.Droid
             if (item.ItemId == Android.Resource.Id.Home)
             {
 
-                // The cast assumes every page on the navigation stack is an ExpectContentPage; any
-                // other page type throws here. An empty stack gives null and falls through to the
+                // Any other page type, or an empty stack, gives null and falls through to the
                 // default behaviour.
-                ExpectContentPage topPage = (ExpectContentPage)Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault();
+                ExpectContentPage topPage = Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault() as ExpectContentPage;
 
 
                 if (topPage != null && topPage.CustomBackButtonAction != null)
@@ -143,7 +142,7 @@ namespace PriviLor.Droid
         /// </summary>
         public override void OnBackPressed()
         {
-            ExpectContentPage topPage = (ExpectContentPage)Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault();
+            ExpectContentPage topPage = Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault() as ExpectContentPage;
 
             if (topPage != null && topPage.CustomBackButtonAction != null)
             {

@@ -188,6 +188,17 @@ namespace PriviLor.Tests
             WaitForMasterPage();
         }
 
+        /// <summary>Taps the menu item with the id.</summary>
+        public void Menu(int id)
+        {
+            Pages.MasterPage master = WaitForMasterPage();
+            Run(() =>
+            {
+                ListView list = ((Views.MenuView)master.Master).ListView;
+                list.SelectedItem = ((IEnumerable<ClientModels.ExpectMenuItem>)list.ItemsSource).First(item => item.Id == id);
+            });
+        }
+
         /// <summary>Waits for the menu's page, over the sign-in pages or as the main page.</summary>
         public Pages.MasterPage WaitForMasterPage()
         {

@@ -34,9 +34,9 @@ namespace PriviLor.Tests
                 JsonNode data = JsonNode.Parse(File.ReadAllText(file));
                 data["Users"][0]["MyAppointments"] = new JsonArray();
                 File.WriteAllText(file, data.ToJsonString());
-                Menu(session, 11);
+                session.Menu(11);
                 session.WaitForAlert("Sync completed");
-                Menu(session, 7);
+                session.Menu(7);
                 session.WaitForPage<AppointmentsView>();
                 Assert.True(session.Run(() => session.Find<Label>("lbNothingToDisplay").IsVisible && !session.Find<ListView>("lv_Appointments").IsVisible));
             }
@@ -149,16 +149,10 @@ namespace PriviLor.Tests
             }
         }
 
-        private static void Menu(AppSession session, int id)
-        {
-            ListView menu = session.Run(() => session.WaitForMasterPage().Master.FindByName<ListView>("listView"));
-            session.Run(() => menu.SelectedItem = Items<ExpectMenuItem>(menu).First(i => i.Id == id));
-        }
-
         private static void OpenAppointments(AppSession session)
         {
             session.SignIn();
-            Menu(session, 7);
+            session.Menu(7);
             session.WaitForPage<AppointmentsView>();
         }
 

@@ -99,7 +99,7 @@ namespace PriviLor.Tests
                 Tap(session, session.Run(() => AppSession.All(page).OfType<UriLabel>().Single()));
                 Assert.Equal("geo:0,0?q=14%20Harbour%20View%20Road,%20Northcote,%20Auckland%200627", FormsApplicationActivity.OpenedUris.Last().OriginalString);
 
-                OpenMenu(session, 12);
+                session.Menu(12);
                 AboutView about = session.WaitForPage<AboutView>();
                 UriLabel[] labels = session.Run(() => AppSession.All(about).OfType<UriLabel>().ToArray());
                 Assert.Equal("v1.0.0", session.Run(() => labels[0].Text));
@@ -114,7 +114,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                OpenMenu(session, 2);
+                session.Menu(2);
                 AntenatalListView visits = session.WaitForPage<AntenatalListView>();
                 ListView list = session.Run(() => visits.FindByName<ListView>("lv_Antenatal"));
                 Func<Av_Antenatal> visit = () => list.ItemsSource.Cast<Av_Antenatal>().First();
@@ -159,7 +159,7 @@ namespace PriviLor.Tests
             {
                 session.SignIn();
                 Android.Net.ConnectivityManager.Offline = true;
-                OpenMenu(session, 11);
+                session.Menu(11);
                 session.WaitForAlert("Not connected to internet.Cannot perform sync !");
             }
         }
@@ -178,16 +178,6 @@ namespace PriviLor.Tests
             }, "notification read");
             session.Run(() => session.Activity.OnBackPressed());
             return session.WaitForPage<ClientInfoView>();
-        }
-
-        private static void OpenMenu(AppSession session, int id)
-        {
-            MasterPage master = session.WaitForMasterPage();
-            session.Run(() =>
-            {
-                ListView list = ((MenuView)master.Master).ListView;
-                list.SelectedItem = list.ItemsSource.Cast<ExpectMenuItem>().Single(i => i.Id == id);
-            });
         }
 
         private static void Tap(AppSession session, View view)

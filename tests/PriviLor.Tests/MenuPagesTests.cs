@@ -192,12 +192,7 @@ namespace PriviLor.Tests
         /// <summary>Taps the menu item and waits for its page.</summary>
         private static T Open<T>(AppSession session, int id) where T : Page
         {
-            var master = session.WaitForMasterPage();
-            session.Run(() =>
-            {
-                var list = ((MenuView)master.Master).ListView;
-                list.SelectedItem = ((IEnumerable)list.ItemsSource).Cast<ExpectMenuItem>().First(item => item.Id == id);
-            });
+            session.Menu(id);
             return session.WaitForPage<T>();
         }
 

@@ -19,17 +19,6 @@ namespace PriviLor.Tests
     {
         private static readonly string s_syncDateFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "SyncDateAU.txt");
 
-        /// <summary>Selects the menu item with the id, as a tap on it does.</summary>
-        private static void Tap(AppSession session, int id)
-        {
-            MasterPage master = session.WaitForMasterPage();
-            session.Run(() =>
-            {
-                ListView listView = ((MenuView)master.Master).ListView;
-                listView.SelectedItem = ((IEnumerable<ExpectMenuItem>)listView.ItemsSource).First(item => item.Id == id);
-            });
-        }
-
         /// <summary>The practice changes the client's mobile number on the server.</summary>
         private static void ChangeMobileOnServer(AppSession session, string mobile)
         {
@@ -57,7 +46,7 @@ namespace PriviLor.Tests
             {
                 session.SignIn();
                 ChangeMobileOnServer(session, "021 555 0199");
-                Tap(session, 11);
+                session.Menu(11);
                 session.WaitForAlert("Sync completed");
                 session.WaitFor(() => session.Activity.CurrentPage is ClientInfoView page && AppSession.All(page).OfType<Label>().Any(l => l.Text == "021 555 0199"), "the new mobile number");
             }
@@ -70,13 +59,13 @@ namespace PriviLor.Tests
             {
                 session.SignIn();
                 Android.Net.ConnectivityManager.Offline = true;
-                Tap(session, 11);
+                session.Menu(11);
                 session.WaitForAlert("Not connected to internet.Cannot perform sync !");
 
                 Android.Net.ConnectivityManager.Offline = false;
                 // A token the server does not know (as after the server revoked it).
                 Settings.GeneralSettings = JsonConvert.SerializeObject(new AuthToken { access_token = "revoked", expires_in = 3600, CreatedOn = DateTime.Now });
-                Tap(session, 11);
+                session.Menu(11);
                 session.WaitForAlert("Unable to complete sync, please try logout and login again");
             }
         }
@@ -87,7 +76,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                Tap(session, 10);
+                session.Menu(10);
                 session.WaitForPage<SettingsView>();
                 ChangeMobileOnServer(session, "021 555 0177");
                 session.ClickText("Sync");
@@ -102,7 +91,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                Tap(session, 10);
+                session.Menu(10);
                 session.WaitForPage<SettingsView>();
                 FormsApplicationActivity.AlertAnswer = args => false;
                 session.ClickText("Clear login");
@@ -125,7 +114,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                Tap(session, 10);
+                session.Menu(10);
                 session.WaitForPage<SettingsView>();
                 session.ClickText("Clear database");
                 session.WaitForAlert("Cleared database contents");
@@ -133,7 +122,7 @@ namespace PriviLor.Tests
                 Assert.False(TableExists("Av_Antenatal"));
 
                 // As first written: every menu item first reads the first client, and none is left.
-                Assert.Throws<InvalidOperationException>(() => Tap(session, 1));
+                Assert.Throws<InvalidOperationException>(() => session.Menu(1));
             }
         }
 
@@ -143,7 +132,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                Tap(session, 10);
+                session.Menu(10);
                 session.WaitForPage<SettingsView>();
                 session.ClickText("Delete database");
                 session.WaitFor(() => Android.OS.Process.KillRequests.Contains(Environment.ProcessId), "the process end");
@@ -163,7 +152,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                Tap(session, 10);
+                session.Menu(10);
                 session.WaitForPage<SettingsView>();
                 session.ClickText("Log off");
                 session.WaitForPage<LoginPage>();
