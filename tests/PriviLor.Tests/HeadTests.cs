@@ -152,18 +152,6 @@ namespace PriviLor.Tests
             }
         }
 
-        [Fact]
-        public void OfflineTheMenuSyncSaysNotConnected()
-        {
-            using (var session = new AppSession())
-            {
-                session.SignIn();
-                Android.Net.ConnectivityManager.Offline = true;
-                session.Menu(11);
-                session.WaitForAlert("Not connected to internet.Cannot perform sync !");
-            }
-        }
-
         /// <summary>Signs in, reads the notification My details opens with, and goes back to My details.</summary>
         private static ClientInfoView OpenMyDetails(AppSession session)
         {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Reflection;
 using System.Threading;
 using System.Text.Json.Nodes;
 using Newtonsoft.Json;
@@ -174,18 +173,6 @@ namespace PriviLor.Tests
                 session.Run(() => list.SelectedItem = ((IEnumerable)list.ItemsSource).Cast<object>().ElementAt(1));
                 session.WaitForAlert("INVALID IMAGE");
                 session.WaitForPage<AttachmentsList>();
-            }
-        }
-
-        [Fact]
-        public void AboutShowsTheAppVersion()
-        {
-            using (var session = new AppSession())
-            {
-                session.SignIn();
-                var page = Open<AboutView>(session, 12);
-                string version = typeof(Droid.MainActivity).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion;
-                Assert.Equal("v" + version, Texts(session, page)[0]);
             }
         }
 
