@@ -42,10 +42,7 @@ namespace PriviLor.Tests
         public AppSession()
         {
             // The database connection the app shares is closed, as the end of its process would.
-            if (Xamarin.Forms.Application.Current != null)
-            {
-                DependencyService.Get<IExpectSqlService>().GetAsyncConnection().CloseAsync().Wait();
-            }
+            CloseDatabase();
             foreach (string folder in Directory.GetDirectories(s_home))
             {
                 try
@@ -59,6 +56,8 @@ namespace PriviLor.Tests
                     Directory.Delete(folder, true);
                 }
             }
+            // Closed again: a last write of the last run's app may have opened it on the old file.
+            CloseDatabase();
             FormsApplicationActivity.Alerts.Clear();
             FormsApplicationActivity.OpenedUris.Clear();
             FormsApplicationActivity.AlertAnswer = null;
@@ -74,6 +73,14 @@ namespace PriviLor.Tests
             }
             m_server = PracticeServer.Start(0, DataFolder);
             Environment.SetEnvironmentVariable("PRIVILOR_SERVER_PORT", new Uri(m_server.Urls.First()).Port.ToString());
+        }
+
+        private static void CloseDatabase()
+        {
+            if (Xamarin.Forms.Application.Current != null)
+            {
+                DependencyService.Get<IExpectSqlService>().GetAsyncConnection().CloseAsync().Wait();
+            }
         }
 
         /// <summary>Opens the app, as tapping its icon does.</summary>

@@ -122,7 +122,7 @@ namespace PriviLor.Tests
                 Tap(session, page, "Cancel");
                 session.WaitForPage<AppointmentsView>();
                 WaitForNotes(session);
-                session.WaitFor(() => Stored(904).Local, "the local cancel");
+                session.WaitFor(() => Stored(904)?.Local, "the local cancel");
                 Assert.True(Stored(904).Cancelled);
                 Assert.False((bool)ServerAppointment(904)["Cancelled"]);
             }
@@ -208,7 +208,7 @@ namespace PriviLor.Tests
         {
             using (var access = new AppointmentAccess())
             {
-                return access._sqlconnection.Table<Av_Appointment>().First(a => a.ID == id);
+                return access._sqlconnection.Table<Av_Appointment>().FirstOrDefault(a => a.ID == id);
             }
         }
 

@@ -8,10 +8,12 @@ using System.Threading;
 using System.Text.Json.Nodes;
 using Newtonsoft.Json;
 using PriviLor.ClientModels;
+using PriviLor.Converters;
 using PriviLor.DataAccess;
 using PriviLor.Helpers;
 using PriviLor.Views;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Internals;
 using Xunit;
 
@@ -28,7 +30,7 @@ namespace PriviLor.Tests
                 var info = session.WaitForPage<InfoDetailsView>();
                 Assert.Equal("<P>Holiday hours" + Environment.NewLine + "<P>The practice is closed from 24/12/2026 to 04/01/2027. For urgent care call your midwife's mobile." + Environment.NewLine, Html(session, info));
                 session.WaitFor(() => ServerNotifications().Contains("\"ClientReadTime\":null") ? null : "read", "read mark on the server");
-                session.WaitFor(() => new NotificationAccess().GetFirstNotification().ClientReadTime, "read mark on the phone");
+                session.WaitFor(() => new NotificationAccess().GetFirstNotification()?.ClientReadTime, "read mark on the phone");
 
                 var page = Open<ClientInfoView>(session, 1);
                 Assert.Contains("14 Harbour View Road, Northcote, Auckland 0627", Texts(session, page));
@@ -127,7 +129,7 @@ namespace PriviLor.Tests
         }
 
         [Fact]
-        public void CarePlansGroupsHerTopics()
+        public void CarePlansGroupsHerTopicsAndOpensTheLinkInAComment()
         {
             using (var session = new AppSession())
             {
@@ -140,11 +142,34 @@ namespace PriviLor.Tests
                     "Place of birth", "22/09/2026 Plans to give birth at the primary birthing unit. Transfer to hospital explained.",
                     "Vitamin K", " To be discussed at the 28 week visit."
                 }, Cells(session, list));
+
+                var cell = session.Run(() => ((ITemplatedItemsView<Cell>)list).TemplatedItems.GetGroup(0)[0]);
+                var comment = session.Run(() => AppSession.All(((ViewCell)cell).View).OfType<LinksLabel>().Single());
+                session.Run(() => { Span link = comment.FormattedText.Spans[1]; ((TapGestureRecognizer)link.GestureRecognizers[0]).SendTapped(comment); });
+                Assert.Equal("https://www.example.org/feeding", FormsApplicationActivity.OpenedUris.Single().OriginalString);
+
+                // The list recycles the cell for another care plan; the label follows its binding.
+                session.Run(() => cell.BindingContext = ((ITemplatedItemsView<Cell>)list).TemplatedItems.GetGroup(1)[0].BindingContext);
+                Assert.Equal("Plans to give birth at the primary birthing unit. Transfer to hospital explained.", session.Run(() => comment.FormattedText.ToString()));
             }
         }
 
         [Fact]
-        public void AttachmentsListsHerFilesAndShowsTheImage()
+        public void ALinksLabelLinksEachWebAddressButNotTheStopAfterIt()
+        {
+            using (var session = new AppSession())
+            {
+                session.Start();
+                var label = session.Run(() => new LinksLabel { Text = "See www.example.org/a, or https://example.org/b." });
+                Assert.Equal(new[] { "See ", "www.example.org/a", ", or ", "https://example.org/b", "." }, label.FormattedText.Spans.Select(span => span.Text));
+                session.Run(() => { Span link = label.FormattedText.Spans[1]; ((TapGestureRecognizer)link.GestureRecognizers[0]).SendTapped(label); });
+                Assert.Equal("http://www.example.org/a", FormsApplicationActivity.OpenedUris.Single().OriginalString);
+                Assert.Empty(label.FormattedText.Spans[2].GestureRecognizers);
+            }
+        }
+
+        [Fact]
+        public void AttachmentsListsHerFilesAndShowsTheImageWhichZoomsByPinching()
         {
             using (var session = new AppSession())
             {
@@ -159,6 +184,17 @@ namespace PriviLor.Tests
                 var stream = new MemoryStream();
                 session.Run(() => source.Stream(CancellationToken.None).Result.CopyTo(stream));
                 Assert.Equal(File.ReadAllBytes(Path.Combine(session.DataFolder, "attachment.png")), stream.ToArray());
+
+                var container = session.Run(() => (PinchToZoomContainer)image.Parent);
+                // A phone lays the page out; here the container and its image are given their size.
+                session.Run(() => { container.Layout(new Rectangle(0, 0, 300, 400)); image.Layout(container.Bounds); });
+                // The pinched point stays where it is; the next pinch goes on from the zoom.
+                Pinch(session, container, new Point(0.25, 0.5), 2);
+                Assert.Equal((2, -75, -200), session.Run(() => (image.Scale, image.TranslationX, image.TranslationY)));
+                Pinch(session, container, new Point(0.5, 0.5), 1.5);
+                Assert.Equal(3, session.Run(() => image.Scale));
+                Pinch(session, container, new Point(0.5, 0.5), 0.2);
+                Assert.Equal((1, 0, 0), session.Run(() => (image.Scale, image.TranslationX, image.TranslationY)));
             }
         }
 
@@ -174,6 +210,17 @@ namespace PriviLor.Tests
                 session.WaitForAlert("INVALID IMAGE");
                 session.WaitForPage<AttachmentsList>();
             }
+        }
+
+        private static void Pinch(AppSession session, View container, Point origin, double scale)
+        {
+            session.Run(() =>
+            {
+                var pinch = (PinchGestureRecognizer)container.GestureRecognizers[0];
+                pinch.SendPinchStarted(container, origin);
+                pinch.SendPinch(container, scale, origin);
+                pinch.SendPinchEnded(container);
+            });
         }
 
         /// <summary>Taps the menu item and waits for its page.</summary>
@@ -223,7 +270,7 @@ namespace PriviLor.Tests
                     var group = list.IsGroupingEnabled ? items.GetGroup(i) : null;
                     foreach (Cell cell in group == null ? new[] { items[i] } : new[] { group.HeaderContent }.Concat(Enumerable.Range(0, group.Count).Select(j => group[j])))
                     {
-                        cells.Add(string.Join(" ", AppSession.All(((ViewCell)cell).View).OfType<Label>().Select(label => label.Text)));
+                        cells.Add(string.Join(" ", AppSession.All(((ViewCell)cell).View).OfType<Label>().Select(label => label.FormattedText?.ToString() ?? label.Text)));
                     }
                 }
                 return cells;
