@@ -167,6 +167,13 @@ namespace PriviLor.Tests
 
         private static void ShowDay(AppSession session, DateTime day, params string[] notes)
         {
+            // The picker opens on today and setting the date it shows raises no DateSelected, so
+            // on that day it first steps to the next, which holds no appointments.
+            if (session.Run(() => session.Find<DatePicker>("datePick").Date == day))
+            {
+                session.Run(() => session.Find<DatePicker>("datePick").Date = day.AddDays(1));
+                WaitForNotes(session);
+            }
             session.Run(() => session.Find<DatePicker>("datePick").Date = day);
             WaitForNotes(session, notes);
         }
