@@ -170,10 +170,7 @@ namespace PriviLor.Tests
             // The picker opens on today and setting the date it shows raises no DateSelected, so
             // on that day it first steps to the next, which holds no appointments.
             if (session.Run(() => session.Find<DatePicker>("datePick").Date == day))
-            {
-                session.Run(() => session.Find<DatePicker>("datePick").Date = day.AddDays(1));
-                WaitForNotes(session);
-            }
+                ShowDay(session, day.AddDays(1));
             session.Run(() => session.Find<DatePicker>("datePick").Date = day);
             WaitForNotes(session, notes);
         }
