@@ -111,9 +111,9 @@ namespace PriviLor
             }
             else
             {
-                // A first run records today before syncing, so it is not retried until the next
-                // calendar day.
-                File.WriteAllText(SDfileName, Todaydate.ToString("yyyy-MM-dd"));
+                // A first run records the day before, so a sync that fails today is retried on the
+                // next start or resume; a sync that completes records today.
+                File.WriteAllText(SDfileName, Todaydate.AddDays(-1).ToString("yyyy-MM-dd"));
                 return true;
             }
 
@@ -140,13 +140,10 @@ namespace PriviLor
                 networkConnection.CheckNetworkConnection();
                 if (networkConnection.IsConnected)
                 {
-                    if (libService == null)
-                    {
-                        // Built once from the token current at the first sync and reused for later
-                        // syncs.
-                        AuthToken token = JsonConvert.DeserializeObject<AuthToken>(Settings.GeneralSettings);
-                        libService = new LibraryService(token);
-                    }
+                    // Built from the token current at each sync, so a sign-in since the last one
+                    // is used.
+                    AuthToken token = JsonConvert.DeserializeObject<AuthToken>(Settings.GeneralSettings);
+                    libService = new LibraryService(token);
                     
                     await libService.DownloadClientDetail();
                     await libService.DownloadContactsDetail();

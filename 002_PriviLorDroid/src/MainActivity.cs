@@ -66,9 +66,8 @@ namespace PriviLor.Droid
             try
             {
                 string errorFilePath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "Fatal.log");
-                // The hour uses the 12-hour "hh" with no AM/PM marker, so 14:05 is written as
-                // 02:05.
-                string errorMessage = String.Format("Time: {0:dd-MM-yyyy hh:mm:ss}\r\nError: Unhandled Exception\r\n{1}", DateTime.Now, exception.ToString());
+                // The hour uses the 24-hour "HH", so 14:05 is written as 14:05.
+                string errorMessage = String.Format("Time: {0:dd-MM-yyyy HH:mm:ss}\r\nError: Unhandled Exception\r\n{1}", DateTime.Now, exception.ToString());
                 File.WriteAllText(errorFilePath, errorMessage);
 
                 // Log to Android Device Logging.

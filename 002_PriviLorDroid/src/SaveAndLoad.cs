@@ -29,9 +29,9 @@ namespace PriviLor.Droid
         public string LoadClientImageFile(int clientId, int midwifeid)
         {
             string documentPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
-            // The folder name is the two ids joined with no separator, so client 12 with midwife 3
-            // gives "123", the same folder as client 1 with midwife 23.
-            string profileFilePath = documentPath + "/" + clientId.ToString() + midwifeid.ToString() + "/Profile.jpg";
+            // The folder name is the two ids joined by "_", so client 12 with midwife 3 gives
+            // "12_3", apart from client 1 with midwife 23.
+            string profileFilePath = documentPath + "/" + clientId.ToString() + "_" + midwifeid.ToString() + "/Profile.jpg";
             if (System.IO.File.Exists(profileFilePath))
             {
                 return profileFilePath;
@@ -81,9 +81,8 @@ namespace PriviLor.Droid
      
             Intent intent = new Intent();
             intent.SetFlags(ActivityFlags.NewTask);
-            // SetFlags replaces the flags rather than adding to them, so after this line only
-            // GrantReadUriPermission is set.
-            intent.SetFlags(ActivityFlags.GrantReadUriPermission);
+            // Added to NewTask, so both flags are set.
+            intent.AddFlags(ActivityFlags.GrantReadUriPermission);
             intent.SetAction(Intent.ActionView);
             intent.SetDataAndType(uri, mimeType);
             Forms.Context.StartActivity(intent);
@@ -153,7 +152,9 @@ namespace PriviLor.Droid
                 {
                     Java.IO.File file = new Java.IO.File(filePath);
                     file.SetReadable(true, false);
-                    Android.Net.Uri uriFileProfile = Android.Net.Uri.FromFile(file);
+                    // A file URI may not leave the app on Android 7 and later, so the file provider
+                    // shares it, as in LoadFile.
+                    Android.Net.Uri uriFileProfile = FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.PackageName + ".fileprovider", file);
                     Intent intentProfile = new Intent(Intent.ActionView);
                     intentProfile.SetDataAndType(uriFileProfile, "image/*");
                     intentProfile.SetFlags(ActivityFlags.GrantReadUriPermission | ActivityFlags.NewDocument | ActivityFlags.NewTask);

@@ -14,6 +14,7 @@ namespace PriviLor.Droid
     public class TextMeter : ITextMeter
     {
         private Typeface textTypeface;
+        private string textTypefaceName;
 
         public double MeasureTextSize(string text, double width, double fontSize, string fontName = null)
         {
@@ -38,11 +39,11 @@ namespace PriviLor.Droid
                 return Typeface.Default;
             }
 
-            // Only the first font name is cached; a later call with a different name still gets
-            // the first typeface.
-            if (textTypeface == null)
+            // The last font name's typeface is cached; a different name creates its own.
+            if (textTypeface == null || textTypefaceName != fontName)
             {
                 textTypeface = Typeface.Create(fontName, TypefaceStyle.Normal);
+                textTypefaceName = fontName;
             }
 
             return textTypeface;

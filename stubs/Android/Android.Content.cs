@@ -56,6 +56,12 @@ namespace Android.Content
             return this;
         }
 
+        public Intent AddFlags(ActivityFlags flags)
+        {
+            Flags |= flags;
+            return this;
+        }
+
         public Intent SetAction(string action)
         {
             Action = action;

@@ -18,11 +18,6 @@ namespace Android.Net
             return new Uri(uri);
         }
 
-        public static Uri FromFile(Java.IO.File file)
-        {
-            return new Uri("file://" + file.AbsolutePath);
-        }
-
         public override string ToString()
         {
             return m_uri;

@@ -182,9 +182,12 @@ namespace PriviLor.Tests
         }
 
         /// <summary>Signs in as the data file's client, as a user does, and waits for the menu's page.</summary>
-        public void SignIn()
+        public void SignIn(bool start = true)
         {
-            Start();
+            if (start)
+            {
+                Start();
+            }
             WaitForPage<Pages.LoginPage>();
             Type("username", UserName);
             Type("password", Password);

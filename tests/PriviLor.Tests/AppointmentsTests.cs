@@ -52,8 +52,10 @@ namespace PriviLor.Tests
                 session.ClickText(">");
                 WaitForNotes(session);
                 Assert.Equal(new DateTime(2026, 12, 16), session.Run(() => session.Find<DatePicker>("datePick").Date));
+                Assert.True(session.Run(() => session.Find<Label>("lbNothingToDisplay").IsVisible && !session.Find<ListView>("lv_Appointments").IsVisible));
                 session.ClickText("<");
                 WaitForNotes(session, "22 week check");
+                Assert.True(session.Run(() => !session.Find<Label>("lbNothingToDisplay").IsVisible && session.Find<ListView>("lv_Appointments").IsVisible));
 
                 // Her own midwife is not on the phone, so "My" lists the day as it is.
                 session.Click("btnMyAll");

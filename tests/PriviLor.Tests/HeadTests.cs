@@ -24,7 +24,7 @@ namespace PriviLor.Tests
         /// <summary>Where the head keeps the client's (2041) photo, taken for her midwife (12).</summary>
         private static string Photo
         {
-            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), "204112", "Profile.jpg"); }
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), "2041_12", "Profile.jpg"); }
         }
 
         [Fact]
@@ -44,6 +44,14 @@ namespace PriviLor.Tests
                 Tap(session, delete);
                 session.WaitFor(() => take.IsVisible && !delete.IsVisible, "take offered");
                 Assert.False(File.Exists(Photo));
+
+                // Back from the info page, the page appears again and still offers take.
+                session.Run(() => ((IMenuItemController)page.ToolbarItems[0]).Activate());
+                session.WaitForPage<InfoDetailsView>();
+                session.Run(() => session.Activity.OnBackPressed());
+                session.WaitForPage<ClientInfoView>();
+                Assert.True(session.Run(() => take.IsVisible && !delete.IsVisible));
+                Assert.Equal("", session.Run(() => ((FileImageSource)AppSession.All(page).OfType<Image>().Single().Source).File));
             }
         }
 

@@ -155,6 +155,21 @@ namespace PriviLor.Tests
         }
 
         [Fact]
+        public void ACarePlanWithNoTopicIsListedUnderAnEmptyHeading()
+        {
+            using (var session = new AppSession())
+            {
+                string file = Path.Combine(session.DataFolder, "data.json");
+                JsonNode data = JsonNode.Parse(File.ReadAllText(file));
+                data["Users"][0]["MyCarePlans"][2]["Description"] = null;
+                File.WriteAllText(file, data.ToJsonString());
+                session.SignIn();
+                Open<CarePlansView>(session, 6);
+                Assert.Equal(new[] { "", " To be discussed at the 28 week visit." }, Cells(session, session.Find<ListView>("listView")).Skip(4));
+            }
+        }
+
+        [Fact]
         public void ALinksLabelLinksEachWebAddressButNotTheStopAfterIt()
         {
             using (var session = new AppSession())

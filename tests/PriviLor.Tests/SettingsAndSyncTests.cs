@@ -185,5 +185,28 @@ namespace PriviLor.Tests
                 session.WaitFor(() => FormsApplicationActivity.Alerts.Count(a => a.Title == "Sync") == 2, "the daily sync on resume");
             }
         }
+
+        [Fact]
+        public void TheDailySyncAfterSigningInAgainUsesTheNewToken()
+        {
+            using (var session = new AppSession())
+            {
+                string yesterday = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
+                session.SignIn();
+                // The app starts with a token the server no longer knows, so that sync fails.
+                Settings.GeneralSettings = JsonConvert.SerializeObject(new AuthToken { access_token = "revoked", expires_in = 3600, CreatedOn = DateTime.Now });
+                File.WriteAllText(s_syncDateFile, yesterday);
+                session.Start();
+
+                // She signs in again without leaving the app, and the next day's sync works.
+                session.Menu(10);
+                session.WaitForPage<SettingsView>();
+                session.ClickText("Clear login");
+                session.SignIn(false);
+                File.WriteAllText(s_syncDateFile, yesterday);
+                session.Activity.Resume();
+                session.WaitForAlert("Automatic Daily Synchronization Completed!");
+            }
+        }
     }
 }

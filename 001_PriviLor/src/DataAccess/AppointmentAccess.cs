@@ -92,7 +92,7 @@ namespace PriviLor.DataAccess
         public IEnumerable<ServiceModels.Av_Appointment> GetAllItems(DateTime? fromDate)
         {
             // No date means today. Only the date part is used, so a time passed in is dropped.
-            fromDate = fromDate ?? DateTime.Now.Date;
+            fromDate = (fromDate ?? DateTime.Now).Date;
 
             // To be on the safe side specify start/end date to grid span we want to show
             DateTime endDate = fromDate.Value.Date.AddDays(1).AddMinutes(-1);

@@ -60,19 +60,17 @@ namespace PriviLor.DataAccess
 		{
 			var response = 0;
 
-			// DeleteAllAsync returns the number of rows removed, so this test passes even on an
-			// empty table and the server list replaces everything, including clients entered
-			// locally. deleteAllFirst is not consulted.
-			if (await _sqlAsyncConnection.DeleteAllAsync<Av_Client>() >= 0)
+			// With deleteAllFirst the server list replaces every stored client, as in AccessBase;
+			// without it the list is added to the clients already stored.
+			if (!deleteAllFirst || await _sqlAsyncConnection.DeleteAllAsync<Av_Client>() >= 0)
 			{
 				// Columns are added before inserting so a database created from an older model can
 				// take the newer fields.
 				CreateNewColumns();
-				await _sqlAsyncConnection.InsertAllAsync(items);
+				response = await _sqlAsyncConnection.InsertAllAsync(items);
 			}
 
-			// Always returns 0, not the inserted row count, so callers cannot use the result to
-			// confirm the insert.
+			// The number of rows inserted.
 			return response;
 		}
 

@@ -37,11 +37,9 @@ namespace PriviLor.DataAccess
 			if(!_sqlconnection.GetTableInfo("Av_Baby").Any())
 			{
 				_sqlconnection.CreateTable<Av_Baby>(CreateFlags.AutoIncPK);
-
-                // isNZ is only added when the table is first created here; an existing Av_Baby
-                // table without the column is not extended by this method.
-                AddTextColumnIfNotExists(_sqlconnection, "Av_Baby", "isNZ", "TEXT");
             }
+            // An Av_Baby table made before isNZ existed gets the column here.
+            AddTextColumnIfNotExists(_sqlconnection, "Av_Baby", "isNZ", "TEXT");
 			if(!_sqlconnection.GetTableInfo("MidwifeProfile").Any())
 			{
 				_sqlconnection.CreateTable<MidwifeProfile>(CreateFlags.AutoIncPK);

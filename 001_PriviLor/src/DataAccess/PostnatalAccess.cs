@@ -86,7 +86,8 @@ namespace PriviLor.DataAccess
         /// </summary>
         internal int Count()
         {
-            return _sqlconnection.Table<Av_PNVisit>().Where(t => t.Local == true ).Count();
+            // Counts the visits GetItemsToUpload returns.
+            return _sqlconnection.Table<Av_PNVisit>().Where(t => t.Local == true && t.PregID > 0 && t.ClientID > 0).Count();
         }
         #endregion
     }

@@ -24,8 +24,8 @@ namespace PriviLor.Pages
         /// </summary>
         string SDfileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "SyncDateAU.txt");
         /// <summary>
-        /// Captured once when the page is created, so a sync finishing after midnight still records
-        /// the creation day.
+        /// Refreshed when the downloads finish, so a sync finishing after midnight records that
+        /// day.
         /// </summary>
         DateTime Todaydate = DateTime.Now.Date;
 
@@ -87,6 +87,7 @@ namespace PriviLor.Pages
                         await libService.DownloadAttachment();
 
                         // Written only after every download succeeds, replacing any earlier date.
+                        Todaydate = DateTime.Now.Date;
                         File.WriteAllText(SDfileName, Todaydate.ToString("yyyy-MM-dd"));
 
                         prompt.Text = "Success";

@@ -37,14 +37,12 @@ namespace PriviLor.ServiceModels
         [JsonIgnore]
         public TimeSpan? StartTime
         {
-            // Falls back to the time of day of the stored StartDate. Throws if both _startTime and
-            // _startDate are null, because this reads the backing field and not the defaulted
-            // property.
-            get { return _startTime ?? _startDate.Value.TimeOfDay; }
+            // Falls back to the time of day of StartDate, which reads as now when unset.
+            get { return _startTime ?? StartDate.Value.TimeOfDay; }
             set
             {
                 _startTime = value;
-                if (_startDate != null && _endDate != null && _endTime.HasValue && _startTime.HasValue)
+                if (_endTime.HasValue && _startTime.HasValue)
                 {
                     NotifyPropertyChanged("Duration");
                 }
@@ -71,9 +69,8 @@ namespace PriviLor.ServiceModels
         [JsonIgnore]
         public TimeSpan? EndTime
         {
-            // Same fallback as StartTime, and it throws the same way when _endTime and _endDate
-            // are both null.
-            get { return _endTime ?? _endDate.Value.TimeOfDay; }
+            // Same fallback as StartTime, to the time of day of EndDate.
+            get { return _endTime ?? EndDate.Value.TimeOfDay; }
             set
             {
                 _endTime = value;

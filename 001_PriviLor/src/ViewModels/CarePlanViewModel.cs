@@ -37,14 +37,14 @@ namespace PriviLor.ViewModels
                 foreach (var group in groupedList)
                 {
                     // The key is the Description itself, so care plans with identical descriptions
-                    // share one group.
+                    // share one group; care plans with no description share one with an empty key.
                     var key = group.Key;
                     IList<Av_CarePlan> topicList = new List<Av_CarePlan>();
                     foreach (var careplan in group)
                     {
                         topicList.Add(careplan);
                     }
-                    GroupViewModel<string, Av_CarePlan> GroupModel = new GroupViewModel<string, Av_CarePlan>(key.ToString(), topicList);
+                    GroupViewModel<string, Av_CarePlan> GroupModel = new GroupViewModel<string, Av_CarePlan>(key ?? string.Empty, topicList);
                     GroupedCarePlans.Add(GroupModel);
                 }
                 // This is always false after loading; nothing here checks for missing topics.

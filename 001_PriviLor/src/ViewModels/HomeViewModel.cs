@@ -112,10 +112,10 @@ namespace PriviLor.ViewModels
                         var eddA = GetCompareString(a);
                         var eddB = GetCompareString(b);
 
-                        // ParseExact uses the current culture, but the "/" in the format is that
-                        // culture's date separator, so parsing depends on device settings.
-                        DateTime sortByA = string.IsNullOrWhiteSpace(eddA) ? DateTime.MinValue : DateTime.ParseExact(eddA, "dd/MM/yyyy", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None);
-                        DateTime sortByB = string.IsNullOrWhiteSpace(eddB) ? DateTime.MinValue : DateTime.ParseExact(eddB, "dd/MM/yyyy", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None);
+                        // The invariant culture reads the "/" in the format as a slash, whatever the
+                        // device's date separator.
+                        DateTime sortByA = string.IsNullOrWhiteSpace(eddA) ? DateTime.MinValue : DateTime.ParseExact(eddA, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
+                        DateTime sortByB = string.IsNullOrWhiteSpace(eddB) ? DateTime.MinValue : DateTime.ParseExact(eddB, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
 
                         if (sortByA > sortByB)
                         {

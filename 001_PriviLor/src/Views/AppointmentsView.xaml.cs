@@ -47,6 +47,10 @@ namespace PriviLor.Views
                         }
                         else
                             model.InitializeData(picked, myAppOnly);
+
+                        // As on the first load, an empty day shows the empty-state label.
+                        lv_Appointments.IsVisible = model.Appointments.Count > 0;
+                        lbNothingToDisplay.IsVisible = !lv_Appointments.IsVisible;
                     }
                 });
             });
@@ -94,6 +98,8 @@ namespace PriviLor.Views
                 model.InitializeData(datePick.Date, myAppOnly);
 
                 lv_Appointments.ItemsSource = model.Appointments;
+                lv_Appointments.IsVisible = model.Appointments.Count > 0;
+                lbNothingToDisplay.IsVisible = !lv_Appointments.IsVisible;
             }
         }
 
@@ -170,6 +176,8 @@ namespace PriviLor.Views
             model.InitializeData(datePick.Date, myAppOnly);
 
             lv_Appointments.ItemsSource = model.Appointments;
+            lv_Appointments.IsVisible = model.Appointments.Count > 0;
+            lbNothingToDisplay.IsVisible = !lv_Appointments.IsVisible;
         }
     }
 }

@@ -221,8 +221,8 @@ namespace PriviLor.Views
             // handles its own date navigation.
             model.InitializeData(null, myAppOnly);
 
-            // With no appointments nothing is rebuilt, so the scheduler keeps its previous data
-            // source and settings.
+            // With no appointments the scheduler gets an empty data source and keeps its
+            // settings.
             if (model.Appointments.Count() > 0)
             {
                 if (!fullday)
@@ -295,6 +295,10 @@ namespace PriviLor.Views
                 Scheduler.DataSource = Appointments;
 
                 Scheduler.Refresh();
+            }
+            else
+            {
+                Scheduler.DataSource = new ScheduleListDataSource();
             }
         }
 

@@ -53,16 +53,14 @@ namespace PriviLor.Views
       // popped instead of showing a blank image.
       if (imageData == null || imageData.Length == 0)
       {
-        DisplayAlert("INVALID IMAGE", "INVALID IMAGE! ATTACHMENT IS IN UNSUPPORTED FORMAT!", "Ok");
+        await DisplayAlert("INVALID IMAGE", "INVALID IMAGE! ATTACHMENT IS IN UNSUPPORTED FORMAT!", "Ok");
         await Navigation.PopAsync();
         return;
       }
 
-      m_stream = new MemoryStream(imageData, false);
-
-      // The factory hands back the same stream on every call, so the image can be read only once;
-      // the stream is disposed when the page disappears.
-      ImageSource source = ImageSource.FromStream(() => m_stream);
+      // The factory hands back a new stream on every call, so the image can be read again; the
+      // last one is disposed when the page disappears.
+      ImageSource source = ImageSource.FromStream(() => m_stream = new MemoryStream(imageData, false));
       this.image.Source = source;
     }
 

@@ -104,14 +104,14 @@ namespace PriviLor.Views
                 this.listView.IsVisible = false;
 
                 // The placeholder is appended after the list. RefreshData can run again from
-                // AddButtonClicked, and if both loads come back empty a second label is added
-                // here, because only the non-empty branch removes it.
-                this.stackLayout.Children.Add(new Label()
-                {
-                    Text = this._viewModel.NOTHING_TO_DISPLAY,
-                    VerticalOptions = LayoutOptions.CenterAndExpand,
-                    HorizontalOptions = LayoutOptions.CenterAndExpand
-                });
+                // AddButtonClicked, so it is added only when no placeholder is shown yet.
+                if (!this.stackLayout.Children.Any(view => view is Label))
+                    this.stackLayout.Children.Add(new Label()
+                    {
+                        Text = this._viewModel.NOTHING_TO_DISPLAY,
+                        VerticalOptions = LayoutOptions.CenterAndExpand,
+                        HorizontalOptions = LayoutOptions.CenterAndExpand
+                    });
             }
         }
 

@@ -202,7 +202,7 @@ namespace PriviLor.Views
                 var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                 {
                     Name = $"Profile.jpg",
-                    Directory = $"{m_client.ClientID}{m_client.MidwifeID}",
+                    Directory = $"{m_client.ClientID}_{m_client.MidwifeID}",
                     AllowCropping = true,
                     PhotoSize = PhotoSize.Medium,
                     RotateImage = false,
@@ -244,6 +244,8 @@ namespace PriviLor.Views
                 if (docModel.WomanImage.File.EndsWith("Profile.jpg"))
                 {
                     DependencyService.Get<ISaveAndLoad>().DeleteFile(docModel.WomanImage.File);
+                    // The image now shows no file, as for a client who never took a photo.
+                    docModel.WomanImage = new FileImageSource { File = DependencyService.Get<ISaveAndLoad>().LoadClientImageFile(docModel.ClientID, docModel.MidwifeID) };
                     deletePhoto.IsVisible = false;
                     takePhoto.IsVisible = true;
                 }

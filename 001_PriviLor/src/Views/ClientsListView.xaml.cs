@@ -70,9 +70,11 @@ namespace PriviLor.Views
                 if (initEvents)
                 {
                     // This runs on every call with initEvents set, and each appearance makes such
-                    // a call. Any change here must keep the handler count in mind, because a
-                    // duplicate subscription opens the details page twice for one tap.
+                    // a call, so the handlers are detached first: a duplicate subscription would
+                    // open the details page twice for one tap.
+                    this.lv_Clients.ItemSelected -= Lv_Clients_ItemSelected;
                     this.lv_Clients.ItemSelected += Lv_Clients_ItemSelected;
+                    this.tb_ClientSearch.TextChanged -= SearchBarTextChanged;
                     this.tb_ClientSearch.TextChanged += SearchBarTextChanged;
                 }
 
@@ -272,14 +274,16 @@ namespace PriviLor.Views
                             {
                                 m_model.Clients.Remove(client);
                             }
+                            // A search result is a separate collection, so the client leaves it too.
+                            (this.lv_Clients.ItemsSource as ObservableCollection<Av_Client>)?.Remove(client);
 
-                            // The whole group that holds the client is removed, not just the
-                            // client inside it. The other members of that group drop out of the
-                            // grouped view until the next reload.
+                            // The client leaves its group; the group itself goes once it is empty.
                             var groupView = m_model.GroupedClients.Where(u => u.GroupedItems != null && u.GroupedItems.Contains(client)).FirstOrDefault();
                             if (groupView != null)
                             {
-                                m_model.GroupedClients.Remove(groupView);
+                                groupView.Remove(client);
+                                if (groupView.Count == 0)
+                                    m_model.GroupedClients.Remove(groupView);
                             }
                         }
                     }

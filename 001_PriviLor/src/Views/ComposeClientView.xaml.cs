@@ -145,6 +145,7 @@ namespace PriviLor.Views
                     m_client.LMP = m_client.LMPAsDateTime.HasValue ? m_client.LMPAsDateTime.Value.ToString("dd/MM/yyyy") : string.Empty;
                     m_client.DOB = m_client.DOBAsDateTime.HasValue ? m_client.DOBAsDateTime.Value.ToString("dd/MM/yyyy") : string.Empty;
                     m_client.AgreedEDD = m_client.AgreedEDDAsDateTime.HasValue ? m_client.AgreedEDDAsDateTime.Value.ToString("dd/MM/yyyy") : string.Empty;
+                    m_client.HeightWeight = GetHeightWeight(m_client.Height, m_client.Weight);
 
                     if (await clientData.UpdateLocalItemAsync(m_client) > 0)
                     {

@@ -65,6 +65,7 @@ namespace PriviLor.Views
 			{
 				NotesAccess access = new NotesAccess();
 				m_notes = access.GetItem(notesId.Value);
+				access.Dispose();
 				Title = "Edit Note";
 			}
 

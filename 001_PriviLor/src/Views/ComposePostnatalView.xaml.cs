@@ -36,13 +36,14 @@ namespace PriviLor.Views
 		}
 
 		/// <summary>
-		/// The visit is built here rather than in the constructor, so each time the page appears a
-		/// new visit is set up again or an existing one reloaded, replacing unsaved changes on the
-		/// bound object.
+		/// The visit is built here rather than in the constructor, on the first appearance only, so
+		/// unsaved changes on the bound object stay when the page appears again.
 		/// </summary>
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
+			if (m_pnvisit != null)
+				return;
 
 			if (!m_postnatalID.HasValue)
 			{
@@ -56,6 +57,7 @@ namespace PriviLor.Views
 				// A new visit defaults to the midwife returned by GetMidWife; when that is null
 				// the Visit by picker starts empty.
 				Av_Midwife item = access.GetMidWife();
+				access.Dispose();
 				if (item != null)
 				{
 					m_pnvisit.MidWifeId = item.MidWifeID;
@@ -68,6 +70,7 @@ namespace PriviLor.Views
 				//from the first existing visit
 				//only on new form.
 				var existingvisits = postnatalAccess.GetlAllItems(m_client.ClientID);
+				postnatalAccess.Dispose();
 				if (existingvisits!= null && existingvisits.Count() > 0)
 				{
 					// Newborn screening results are copied from the first visit returned, so a
@@ -89,6 +92,7 @@ namespace PriviLor.Views
 				Title = "Edit Postnatal visit";
 				PostnatalAccess access = new PostnatalAccess();
 				m_pnvisit = access.GetItem(m_postnatalID.Value);
+				access.Dispose();
 			}
 
 			BindingContext = m_pnvisit;

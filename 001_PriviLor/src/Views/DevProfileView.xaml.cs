@@ -24,7 +24,8 @@ namespace PriviLor.Views
 
         /// <summary>
         /// Called unawaited from the constructor, so pages are added after construction returns and
-        /// exceptions never reach the caller.
+        /// exceptions never reach the caller. The view model is built off the UI thread and the
+        /// page is changed back on the main thread.
         /// </summary>
         private async void InitializeItemViews()
         {
@@ -32,12 +33,15 @@ namespace PriviLor.Views
             await Task.Run(() =>
             {
                 DevprofileViewModel profileVM = new DevprofileViewModel(ClientID);
-                BindingContext = profileVM;
-
-                foreach (var viewPage in profileVM.Pages)
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    this.Children.Add(viewPage);
-                }
+                    BindingContext = profileVM;
+
+                    foreach (var viewPage in profileVM.Pages)
+                    {
+                        this.Children.Add(viewPage);
+                    }
+                });
             });
             #endregion Bind ViewModel and add Pages
         }

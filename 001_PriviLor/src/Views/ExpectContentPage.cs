@@ -51,9 +51,9 @@ namespace PriviLor.Views
                 });
             }
 
-            // Always true, which swallows the platform's own back navigation; the page leaves only
-            // through the pop after Yes.
-            return true;
+            // With pending changes the platform's own back navigation is swallowed and the page
+            // leaves only through the pop after Yes; without them back works as usual.
+            return HasPendingChanges || base.OnBackButtonPressed();
         }
 
         /// <summary>

@@ -37,29 +37,31 @@ namespace PriviLor.Views
         /// </summary>
         async void InitializeItemViews()
         {
-            // The view model is built and pages are added on a thread-pool task, so the
-            // constructor returns before any page exists.
+            // The view model is built on a thread-pool task, so the constructor returns before any
+            // page exists; the pages are added on the main thread.
             await System.Threading.Tasks.Task.Run(() => {
                 LabScanViewModel pageModelView = new LabScanViewModel(m_client.ClientID, true);
-                // With no notes, a single message page takes their place.
-                if (pageModelView.Notes.Count() > 0)
-                {
-                    foreach (Av_Note note in pageModelView.Notes)
+                Device.BeginInvokeOnMainThread(() => {
+                    // With no notes, a single message page takes their place.
+                    if (pageModelView.Notes.Count() > 0)
                     {
-                        Views.LabScanItemView itemView = new LabScanItemView();
-                        itemView.BindingContext = note;
-                        // NoteDate must hold a value for every note, or Value throws
-                        // InvalidOperationException. The format gives a zero-padded day, month and
-                        // four-digit year, with slashes.
-                        itemView.Title = note.NoteDate.Value.ToString("dd/MM/yyyy") ;
-                        Children.Add(itemView);
-                    };
-                }
-                else
-                {
-                    Children.Add((ContentPage)pageModelView.GetCustomeMessageView(null));
-                }
-                BindingContext = pageModelView;
+                        foreach (Av_Note note in pageModelView.Notes)
+                        {
+                            Views.LabScanItemView itemView = new LabScanItemView();
+                            itemView.BindingContext = note;
+                            // NoteDate must hold a value for every note, or Value throws
+                            // InvalidOperationException. The format gives a zero-padded day, month and
+                            // four-digit year, with slashes.
+                            itemView.Title = note.NoteDate.Value.ToString("dd/MM/yyyy") ;
+                            Children.Add(itemView);
+                        };
+                    }
+                    else
+                    {
+                        Children.Add((ContentPage)pageModelView.GetCustomeMessageView(null));
+                    }
+                    BindingContext = pageModelView;
+                });
             });
         }
 

@@ -28,14 +28,20 @@ namespace PriviLor.Views
 
             if (networkConnection.IsConnected)
             {
-                // The sync runs off the UI thread. SyncCompleted is sent only when SyncWithCloud
-                // finishes without throwing.
-                await Task.Run(async () =>
-                            {
-                                await model.SyncWithCloud();
-                                MessagingCenter.Send<SyncView>(this, Messages.SyncCompleted);
-
-                            });
+                // The sync runs off the UI thread. SyncCompleted is sent, back on the UI thread,
+                // only when SyncWithCloud finishes without throwing.
+                try
+                {
+                    await Task.Run(async () =>
+                                {
+                                    await model.SyncWithCloud();
+                                });
+                    MessagingCenter.Send<SyncView>(this, Messages.SyncCompleted);
+                }
+                catch (WebException wEx)
+                {
+                    HandleWebException(this, wEx);
+                }
             }
             else
             {
@@ -55,13 +61,12 @@ namespace PriviLor.Views
 
             if (networkConnection.IsConnected)
             {
-                await Task.Run(() =>
+                await Task.Run(async () =>
                 {
 
-                    // The sync is posted back to the UI thread, so the Task.Run wrapper ends
-                    // almost at once. The IsBusy = false below can therefore run before the sync
-                    // finishes.
-                    Device.BeginInvokeOnMainThread(async () =>
+                    // The sync runs on the UI thread, and the Task.Run wrapper waits for it, so
+                    // the IsBusy = false below runs once the sync has finished.
+                    await Device.InvokeOnMainThreadAsync(async () =>
                     {
                         // This loop spins on the UI thread for about 2 seconds before syncing, so
                         // the UI does not respond during the wait.

@@ -29,11 +29,15 @@ namespace PriviLor.Views
             await Task.Run(() =>
             {
                 var viewModel = new TestResultViewModel(m_client.ClientID);
-                this.BindingContext = viewModel;
-                foreach (var page in viewModel.Pages)
+                // The page is changed on the main thread.
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    this.Children.Add(page);
-                }
+                    this.BindingContext = viewModel;
+                    foreach (var page in viewModel.Pages)
+                    {
+                        this.Children.Add(page);
+                    }
+                });
             });
         }
         

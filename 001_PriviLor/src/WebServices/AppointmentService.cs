@@ -76,11 +76,9 @@ namespace PriviLor.WebServices
                 if (request != null)
                 {
                     var strMessage = await ExecutePostRequestWithResponse(request);
-                    // Deserialising runs before the emptiness check, so a null reply fails on
-                    // message.Message and not on the explicit exception.
-                    ResponseMessage message = JsonConvert.DeserializeObject<ResponseMessage>(strMessage);
                     if (!String.IsNullOrEmpty(strMessage))
                     {
+                        ResponseMessage message = JsonConvert.DeserializeObject<ResponseMessage>(strMessage);
                         // The server id comes back as text in Message; a non-numeric value throws
                         // FormatException.
                         return Convert.ToInt32(message.Message);

@@ -62,11 +62,11 @@ namespace PriviLor.WebServices
             var request = BuildGetRequest(ADPATER_URL);
             if (request != null)
             {
-                var strMessage = await ExecuteGetRequestAsync(request);
                 // Every failure, including an empty reply, is swallowed, so callers only see a
                 // null result.
                 try
                 {
+                    var strMessage = await ExecuteGetRequestAsync(request);
                     if (!String.IsNullOrEmpty(strMessage))
                     {
                         BinaryResponseMessage RESULT = JsonConvert.DeserializeObject<BinaryResponseMessage>(strMessage);

@@ -88,15 +88,15 @@ namespace PriviLor.WebServices
             var request = BuildGetRequest(ADPATER_URL);
             if (request != null)
             {
-                var response = await ExecuteGetRequestAsync(request);
                 try
                 {
+                    var response = await ExecuteGetRequestAsync(request);
                     if (!string.IsNullOrEmpty(response))
                     {
                         MidwifeProfile myResult = JsonConvert.DeserializeObject<MidwifeProfile>(response, SerializerSettings);
-                        // A separate CommonAccess is created here and not disposed.
                         CommonAccess common = new CommonAccess();
                             await common.InsertMidwifeProfileFromService(myResult);
+                        common.Dispose();
                         
                     }
 

@@ -51,9 +51,9 @@ namespace PriviLor.WebServices
             var request = BuildGetRequest(ADPATER_URL);
             if (request != null)
             {
-                var response = await ExecuteGetRequestAsync(request);
                 try
                 {
+                    var response = await ExecuteGetRequestAsync(request);
                     if (!string.IsNullOrEmpty(response))
                     {
                         devProfileList = JsonConvert.DeserializeObject<List<Av_DevProfile>>(response, SerializerSettings);

@@ -253,11 +253,10 @@ namespace PriviLor.WebServices
             HttpWebRequest request = BuildGetRequest(url);
             if (request != null)
             {
-                // A failed request returns the exception message, not the body. That text normally
-                // has no "true", so it gives false.
-                string json = await this.ExecuteGetRequestAsync(request);
                 try
                 {
+                    // A failed request throws, which gives false below.
+                    string json = await this.ExecuteGetRequestAsync(request);
                     if (!string.IsNullOrEmpty(json))
                     {
                         if (json.Contains("true"))

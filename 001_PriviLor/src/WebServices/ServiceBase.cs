@@ -44,8 +44,8 @@ namespace PriviLor.WebServices
         }
 
         /// <summary>
-        /// Never throws: on any failure it returns the exception message as if it were the body.
-        /// Callers then try to parse that text as JSON.
+        /// A failed request throws, so callers report the real failure rather than parse its
+        /// message as JSON.
         /// </summary>
         protected async Task<string> ExecuteGetRequestAsync(HttpWebRequest request)
         {
@@ -60,9 +60,9 @@ namespace PriviLor.WebServices
                         return json;
                     }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return e.Message;
+                throw;
             }
         }
 
@@ -193,11 +193,10 @@ namespace PriviLor.WebServices
             HttpWebRequest request = BuildGetRequest(endpoint);
             if (request != null)
             {
-                string json = await this.ExecuteGetRequestAsync(request);
                 try
                 {
-                    // A message text returned for a failed request is not empty, so the parse
-                    // fails and that failure is the error reported here.
+                    // A failed request throws here, and that failure is the error reported.
+                    string json = await this.ExecuteGetRequestAsync(request);
                     if (!string.IsNullOrEmpty(json))
                     {
                         var records = JsonConvert.DeserializeObject<List<T>>(json, SerializerSettings);
@@ -239,9 +238,9 @@ namespace PriviLor.WebServices
             HttpWebRequest request = BuildGetRequest(endpoint);
             if (request != null)
             {
-                string json = await this.ExecuteGetRequestAsync(request);
                 try
                 {
+                    string json = await this.ExecuteGetRequestAsync(request);
                     if (!string.IsNullOrEmpty(json))
                     {
                         var record = JsonConvert.DeserializeObject<T>(json, SerializerSettings);
@@ -275,9 +274,9 @@ namespace PriviLor.WebServices
             HttpWebRequest request = BuildGetRequest(endpoint);
             if (request != null)
             {
-                string json = await this.ExecuteGetRequestAsync(request);
                 try
                 {
+                    string json = await this.ExecuteGetRequestAsync(request);
                     if (!string.IsNullOrEmpty(json))
                     {
                         var records = JsonConvert.DeserializeObject<List<T>>(json, SerializerSettings);

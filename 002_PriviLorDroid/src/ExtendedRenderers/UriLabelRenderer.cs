@@ -46,12 +46,13 @@ namespace PriviLor.Droid.ExtendedRenderers
                 uriLabel.Text = "v" + v;
                 return;
             }
-            else
+            else if (uriLabel != null)
             {
-                // Every other type is underlined and tappable.
+                // Every other type is underlined and tappable. A reused renderer takes the
+                // recognizer off the old label and subscribes once, so one tap fires once.
                 control.PaintFlags = control.PaintFlags | Android.Graphics.PaintFlags.UnderlineText;
-                // The handler is added each time the element changes, so a reused renderer can
-                // fire more than once per tap.
+                e.OldElement?.GestureRecognizers.Remove(tapGestureRecognizer);
+                tapGestureRecognizer.Tapped -= TapGestureRecognizer_Tapped;
                 tapGestureRecognizer.Tapped += TapGestureRecognizer_Tapped;
                 uriLabel.GestureRecognizers.Add(tapGestureRecognizer);
             }

@@ -126,6 +126,11 @@ namespace PriviLor.Mobile.ExtendedControls
         {
             var picker = (ExtendedPicker)bindable;            
 
+            // The text items are rebuilt from scratch; clearing them clears the selection, so the
+            // selected item is put back once the items are added again.
+            var selected = picker.SelectedItem;
+            picker.Items.Clear();
+
             if (picker.ItemsSource != null)
             {
                 PropertyInfo dispProperty = null;
@@ -165,6 +170,7 @@ namespace PriviLor.Mobile.ExtendedControls
                     i++;
                 }
             }
+            picker.SelectedItem = selected;
         }
 
         private static bool DetailedCompare<T>(T val1, T val2)
@@ -183,14 +189,14 @@ namespace PriviLor.Mobile.ExtendedControls
                     }
                     else
                     {
-                        // Every runtime field must be equal, including private and backing fields.
-                        // The first difference ends the loop.
+                        // Every runtime field must be equal, including private and backing fields;
+                        // two null fields count as equal. The first difference ends the loop.
                         foreach (var prop in val1.GetType().GetRuntimeFields())
                         {
                             var val1Value = prop.GetValue(val1);
                             var val2Value = prop.GetValue(val2);
 
-                            if (!val1Value.Equals(val2Value))
+                            if (!Object.Equals(val1Value, val2Value))
                             {
                                 retValue = false;
                                 break;
@@ -198,10 +204,15 @@ namespace PriviLor.Mobile.ExtendedControls
                         }
                     }
                 }
+                else
+                {
+                    // Items of different types never match.
+                    retValue = false;
+                }
             }
             catch (Exception e)
             {
-
+                retValue = false;
             }
             
 
