@@ -14,8 +14,6 @@ namespace PriviLor
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class App : Application
     {
-        LibraryService libService;
-        
         string SDfileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "SyncDateAU.txt");
         string LastSyncDate = "";
         DateTime Todaydate = DateTime.Now.Date;
@@ -143,7 +141,7 @@ namespace PriviLor
                     // Built from the token current at each sync, so a sign-in since the last one
                     // is used.
                     AuthToken token = JsonConvert.DeserializeObject<AuthToken>(Settings.GeneralSettings);
-                    libService = new LibraryService(token);
+                    LibraryService libService = new LibraryService(token);
                     
                     await libService.DownloadClientDetail();
                     await libService.DownloadContactsDetail();

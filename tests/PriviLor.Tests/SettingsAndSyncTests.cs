@@ -26,6 +26,12 @@ namespace PriviLor.Tests
             File.WriteAllText(file, File.ReadAllText(file).Replace("\"Mobile\": \"021 555 0142\"", "\"Mobile\": \"" + mobile + "\""));
         }
 
+        /// <summary>Puts a token the server does not know in place of hers (as after the server revoked it).</summary>
+        private static void RevokeToken()
+        {
+            Settings.GeneralSettings = JsonConvert.SerializeObject(new AuthToken { access_token = "revoked", expires_in = 3600, CreatedOn = DateTime.Now });
+        }
+
         private static string StoredMobile()
         {
             return new LibraryAccess().GetFirstClient().Mobile;
@@ -63,8 +69,7 @@ namespace PriviLor.Tests
                 session.WaitForAlert("Not connected to internet.Cannot perform sync !");
 
                 Android.Net.ConnectivityManager.Offline = false;
-                // A token the server does not know (as after the server revoked it).
-                Settings.GeneralSettings = JsonConvert.SerializeObject(new AuthToken { access_token = "revoked", expires_in = 3600, CreatedOn = DateTime.Now });
+                RevokeToken();
                 session.Menu(11);
                 session.WaitForAlert("Unable to complete sync, please try logout and login again");
             }
@@ -194,7 +199,7 @@ namespace PriviLor.Tests
                 string yesterday = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
                 session.SignIn();
                 // The app starts with a token the server no longer knows, so that sync fails.
-                Settings.GeneralSettings = JsonConvert.SerializeObject(new AuthToken { access_token = "revoked", expires_in = 3600, CreatedOn = DateTime.Now });
+                RevokeToken();
                 File.WriteAllText(s_syncDateFile, yesterday);
                 session.Start();
 
