@@ -90,17 +90,17 @@ namespace PriviLor.DataAccess
         /// Any time already on the date is dropped and replaced. For example, a date with a time of
         /// 07:30 gives that day at 07:30.
         /// </summary>
-        internal DateTime AppendTimeToDate(DateTime? item, TimeSpan? timeItem = null)
+        internal DateTime AppendTimeToDate(DateTime? date, TimeSpan? time = null)
         {           
-            if (item.HasValue && timeItem == null)
+            if (date.HasValue && time == null)
             {
                 // With no time given, the current time of day is used. TotalMinutes keeps seconds
                 // as a fraction, so 14:05:30 adds 845.5 minutes.
-                return item.Value.Date.AddMinutes(DateTime.Now.TimeOfDay.TotalMinutes);
+                return date.Value.Date.AddMinutes(DateTime.Now.TimeOfDay.TotalMinutes);
             }
-            else if (item.HasValue && (timeItem != null))
+            else if (date.HasValue && (time != null))
             {
-                return item.Value.Date.AddMinutes(timeItem.Value.TotalMinutes);
+                return date.Value.Date.AddMinutes(time.Value.TotalMinutes);
             }
 
             // A null date gives the current date and time, and any time passed in is ignored.
@@ -302,7 +302,7 @@ namespace PriviLor.DataAccess
         /// </summary>
         public virtual async Task<int> InsertFromServiceAsync<T>(IEnumerable<T> items, bool deleteAllFirst = true) where T : BaseModel
         {
-            int updated = 0;
+            int inserted = 0;
             if (deleteAllFirst)
             {
                 // Delete all this records in the database.
@@ -311,16 +311,16 @@ namespace PriviLor.DataAccess
                 // If operation was successful, insert list into the database.
                 if (deleted >= 0)
                 {
-                    updated = await _sqlAsyncConnection.InsertAllAsync(items);
+                    inserted = await _sqlAsyncConnection.InsertAllAsync(items);
                 }
             }
             else
             {
                 // Insert list into the database.
-                updated = await _sqlAsyncConnection.InsertAllAsync(items);
+                inserted = await _sqlAsyncConnection.InsertAllAsync(items);
             }
 
-            return updated;
+            return inserted;
         }
 
         /// <summary>
@@ -332,7 +332,7 @@ namespace PriviLor.DataAccess
         /// <returns></returns>
         public virtual async Task<int> InsertSingleItemFromServiceAsync<T>(T item, bool deleteAllFirst = true) where T : BaseModel
         {
-            int updated = 0;
+            int inserted = 0;
             if (deleteAllFirst)
             {
                 // Delete all items in the database.
@@ -342,17 +342,17 @@ namespace PriviLor.DataAccess
                 if (deleted >= 0)
                 {
                     // With deleteAllFirst, the table afterwards holds only this one item.
-                    updated = await _sqlAsyncConnection.InsertAsync(item);
+                    inserted = await _sqlAsyncConnection.InsertAsync(item);
                 }
 
             }
             else
             {
                 // Insert item into the database.
-                updated = await _sqlAsyncConnection.InsertAsync(item);
+                inserted = await _sqlAsyncConnection.InsertAsync(item);
             }
 
-            return updated;
+            return inserted;
         }
 
         #endregion

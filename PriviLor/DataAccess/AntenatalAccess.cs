@@ -42,11 +42,11 @@ namespace PriviLor.DataAccess
         public IEnumerable<ServiceModels.Av_Antenatal> GetlAllItems(int clientId)
         {
             // Local (not yet uploaded) rows come first, each group newest visit first.
-            var t1 = _sqlconnection.Table<ServiceModels.Av_Antenatal>().Where(t => t.ClientID == clientId && t.Local).OrderByDescending(t => t.ANDate).ToList();
-            var t2 = _sqlconnection.Table<ServiceModels.Av_Antenatal>().Where(t => t.ClientID == clientId && t.Local == false).OrderByDescending(t => t.ANDate).ToList();
+            var localItems = _sqlconnection.Table<ServiceModels.Av_Antenatal>().Where(t => t.ClientID == clientId && t.Local).OrderByDescending(t => t.ANDate).ToList();
+            var serverItems = _sqlconnection.Table<ServiceModels.Av_Antenatal>().Where(t => t.ClientID == clientId && t.Local == false).OrderByDescending(t => t.ANDate).ToList();
             // Union keeps that order; the Local filters never overlap, so nothing is dropped
             // unless two rows compare equal.
-            return t1.Union(t2);
+            return localItems.Union(serverItems);
         }
 
         internal List<ServiceModels.Av_Antenatal> GetItemsToUpload()

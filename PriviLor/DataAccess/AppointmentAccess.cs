@@ -98,40 +98,40 @@ namespace PriviLor.DataAccess
             DateTime endDate = fromDate.Value.Date.AddDays(1).AddMinutes(-1);
 
             // get by days
-            var t1 = _sqlconnection.Table<ServiceModels.Av_Appointment>().Where(t => t.StartDate >= fromDate && t.StartDate <= endDate && t.Cancelled == false).ToList();
+            var appointments = _sqlconnection.Table<ServiceModels.Av_Appointment>().Where(t => t.StartDate >= fromDate && t.StartDate <= endDate && t.Cancelled == false).ToList();
 
             // Statuses are read once and matched in memory instead of a query per appointment.
-            var t2 = _sqlconnection.Table<ServiceModels.T_AppointmentsStatus>().Select(t => t).ToList();
+            var statuses = _sqlconnection.Table<ServiceModels.T_AppointmentsStatus>().Select(t => t).ToList();
 
-            foreach (var t in t1)
+            foreach (var t in appointments)
             {
                 // Appointments with no status keep whatever description they already had.
                 if (t.Status != null)
                 {
-                    var tmp = t2.FirstOrDefault(u => u.ID == t.Status);
+                    var status = statuses.FirstOrDefault(u => u.ID == t.Status);
                     // An unknown status id leaves the description null rather than failing.
-                    t.StatusDescription = tmp?.Description;
+                    t.StatusDescription = status?.Description;
                 }
             }
-            return t1;
+            return appointments;
         }
 
         public IEnumerable<ServiceModels.Av_Appointment> GetAllItems()
         {
-            var t1 = _sqlconnection.Table<ServiceModels.Av_Appointment>().Where(t => t.Cancelled == false).ToList();
+            var appointments = _sqlconnection.Table<ServiceModels.Av_Appointment>().Where(t => t.Cancelled == false).ToList();
 
 
-            var t2 = _sqlconnection.Table<ServiceModels.T_AppointmentsStatus>().Select(t => t).ToList();
+            var statuses = _sqlconnection.Table<ServiceModels.T_AppointmentsStatus>().Select(t => t).ToList();
 
-            foreach (var t in t1)
+            foreach (var t in appointments)
             {
                 if (t.Status != null)
                 {
-                    var tmp = t2.FirstOrDefault(u => u.ID == t.Status);
-                    t.StatusDescription = tmp?.Description;
+                    var status = statuses.FirstOrDefault(u => u.ID == t.Status);
+                    t.StatusDescription = status?.Description;
                 }
             }
-            return t1;
+            return appointments;
         }
     }
 }

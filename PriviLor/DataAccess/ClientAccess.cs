@@ -169,17 +169,17 @@ namespace PriviLor.DataAccess
 
 		public DateTime? GetEdd(int clientid)
 		{
-			DateTime outVal;
-			var x = _sqlconnection.Table<Av_Client>()
+			DateTime edd;
+			var client = _sqlconnection.Table<Av_Client>()
 								.Where(t => t.ClientID == clientid)
                                 .First();
 
             // The stored text must match "dd/MM/yyyy hh:mm" exactly, with a 12-hour hour, e.g.
-            // "05/03/2024 02:30". On a mismatch outVal is DateTime.MinValue, which is returned
+            // "05/03/2024 02:30". On a mismatch edd is DateTime.MinValue, which is returned
             // rather than null.
-            DateTime.TryParseExact(x.DTAgreedEDD, "dd/MM/yyyy hh:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out outVal);
+            DateTime.TryParseExact(client.DTAgreedEDD, "dd/MM/yyyy hh:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out edd);
 
-            return outVal;
+            return edd;
 		}
 
         
@@ -192,13 +192,13 @@ namespace PriviLor.DataAccess
 
 			if(profile != null)
 			{
-				int midWifId = profile.MidWifeID;
-				var mywife = _sqlconnection.Table<Av_Midwife>()
-									.Where(t => t.MidWifeID == midWifId);
+				int midWifeId = profile.MidWifeID;
+				var midwives = _sqlconnection.Table<Av_Midwife>()
+									.Where(t => t.MidWifeID == midWifeId);
 
-				if (mywife.Any())
+				if (midwives.Any())
 				{
-					return mywife.First();
+					return midwives.First();
 				}
 			}
 

@@ -47,8 +47,7 @@ namespace PriviLor.DataAccess
 
 			// Local items come first, each group newest PNDate first. Union drops duplicates by
 			// reference equality only, so distinct rows with equal values are all kept.
-			var response = localitems.Union(serviceitems);
-			return response;
+			return localitems.Union(serviceitems);
 		}
 
 		internal List<Av_DevProfile> GetItemsToUpload()

@@ -36,9 +36,7 @@ namespace PriviLor.DataAccess
 
 		public Av_Eds GetItem(int id)
 		{
-			Av_Eds item = _sqlconnection.Get<Av_Eds>(id);
-
-			return item;
+			return _sqlconnection.Get<Av_Eds>(id);
 
 		}
 
@@ -54,8 +52,7 @@ namespace PriviLor.DataAccess
 					 .ToList();
 
 			// Local rows first, then server rows, in the order the database returns them.
-			var response = localitems.Union(serviceitems);
-			return response;
+			return localitems.Union(serviceitems);
 		}
 
 		internal List<Av_Eds> GetItemsToUpload()

@@ -90,12 +90,12 @@ namespace PriviLor.DataAccess
         /// </summary>
         public int Count(bool countLocal = true)
         {
-            int num = 0;
+            int count = 0;
             if (countLocal)
-                num = _sqlconnection.Table<Av_Note>().Where(t => t.Local == countLocal).Count();
+                count = _sqlconnection.Table<Av_Note>().Where(t => t.Local == countLocal).Count();
             else
-                num = _sqlconnection.Table<Av_Note>().Select(t => t).Count();
-            return num;
+                count = _sqlconnection.Table<Av_Note>().Select(t => t).Count();
+            return count;
         }
         #endregion
     }

@@ -69,13 +69,13 @@ namespace PriviLor.DataAccess
         /// </summary>
         public int Count(bool countLocal= true)
         {
-            int num = 0;
+            int count = 0;
 
             if(countLocal)
-                num = _sqlconnection.Table<Av_Notification>().Where(t=> t.Local == countLocal).Count();
+                count = _sqlconnection.Table<Av_Notification>().Where(t=> t.Local == countLocal).Count();
             else
-                num = _sqlconnection.Table<Av_Notification>().Select(t => t).Count();
-            return num;
+                count = _sqlconnection.Table<Av_Notification>().Select(t => t).Count();
+            return count;
         }
         #endregion
     }

@@ -54,31 +54,30 @@ namespace PriviLor.ServiceModels
         /// </summary>
         internal void CalculateMaturity()
         {
-            var cs = new ClientAccess();
-            var edd = cs.GetEdd(this.ClientID) as DateTime?;
+            var edd = new ClientAccess().GetEdd(this.ClientID);
 
             if (edd.HasValue)
             {
                 if (edd.Value != DateTime.MinValue && edd.Value != DateTime.MaxValue)
                 {
                     //MATURITY CALCULATION
-                    var MaturityValue = 0;
+                    var maturityDays = 0;
                     // If ANDate is null this comparison is false, so control goes to the else
                     // branch, where ANDate.Value throws.
                     if (ANDate < edd)
                     {
                         // Example: a visit 40 days before the EDD gives 280 - 40 = 240 days.
-                        MaturityValue = 280 - Math.Abs((edd.Value - ANDate.Value).Days);
+                        maturityDays = 280 - Math.Abs((edd.Value - ANDate.Value).Days);
                     }
                     else
                     {
                         // A visit on or after the EDD counts past term, so 3 days late gives 283
                         // days.
-                        MaturityValue = 280 + Math.Abs((edd.Value - ANDate.Value).Days);
+                        maturityDays = 280 + Math.Abs((edd.Value - ANDate.Value).Days);
                     }
 
                     // Example: 240 days / 7 = 34.2857 weeks.
-                    var maturity = MaturityValue / 7d;
+                    var maturity = maturityDays / 7d;
 
                     // The fractional week, 0.2857 in the example, which is turned back into days
                     // below.
@@ -249,14 +248,14 @@ namespace PriviLor.ServiceModels
         {
             get
             {
-                var _mcs = new ObservableCollection<Av_Movement>();
-                var ds = new LibraryAccess();
-                var sitems = ds.GetAllMovements();
-                foreach (var item in sitems)
+                var collection = new ObservableCollection<Av_Movement>();
+                var libraryAccess = new LibraryAccess();
+                var items = libraryAccess.GetAllMovements();
+                foreach (var item in items)
                 {
-                    _mcs.Add(item);
+                    collection.Add(item);
                 }
-                return _mcs;
+                return collection;
             }
         }
 
@@ -301,14 +300,14 @@ namespace PriviLor.ServiceModels
         {
             get
             {
-                var _mcs = new ObservableCollection<Av_Liquor>();
-                var ds = new LibraryAccess();
-                var sitems = ds.GetAllLiquors();
-                foreach (var item in sitems)
+                var collection = new ObservableCollection<Av_Liquor>();
+                var libraryAccess = new LibraryAccess();
+                var items = libraryAccess.GetAllLiquors();
+                foreach (var item in items)
                 {
-                    _mcs.Add(item);
+                    collection.Add(item);
                 }
-                return _mcs;
+                return collection;
             }
         }
 
@@ -347,14 +346,14 @@ namespace PriviLor.ServiceModels
         {
             get
             {
-                var _mcs = new ObservableCollection<string>();
+                var collection = new ObservableCollection<string>();
 
-                var sitems = Library.Positions;
-                foreach (var item in sitems)
+                var items = Library.Positions;
+                foreach (var item in items)
                 {
-                    _mcs.Add(item);
+                    collection.Add(item);
                 }
-                return _mcs;
+                return collection;
             }
         }
 
@@ -403,14 +402,14 @@ namespace PriviLor.ServiceModels
         {
             get
             {
-                var _mcs = new ObservableCollection<Av_Midwife>();
-                var ds = new LibraryAccess();
-                var sitems = ds.GetAllMidwives();
-                foreach (var item in sitems)
+                var collection = new ObservableCollection<Av_Midwife>();
+                var libraryAccess = new LibraryAccess();
+                var items = libraryAccess.GetAllMidwives();
+                foreach (var item in items)
                 {
-                    _mcs.Add(item);
+                    collection.Add(item);
                 }
-                return _mcs;
+                return collection;
             }
         }
     }

@@ -136,14 +136,14 @@ namespace PriviLor.ServiceModels
         {
             get
             {
-                var _mcs = new ObservableCollection<Av_Client>();
-                var ds = new ClientAccess();
-                var sitems = ds.GetlAllItems();
-                foreach (var item in sitems)
+                var collection = new ObservableCollection<Av_Client>();
+                var clientAccess = new ClientAccess();
+                var items = clientAccess.GetlAllItems();
+                foreach (var item in items)
                 {
-                    _mcs.Add(item);
+                    collection.Add(item);
                 }
-                return _mcs;
+                return collection;
             }
         }
 
@@ -187,15 +187,15 @@ namespace PriviLor.ServiceModels
         {
             get
             {
-                var _mcs = new ObservableCollection<Av_Midwife>();
-                var ds = new LibraryAccess();
+                var collection = new ObservableCollection<Av_Midwife>();
+                var libraryAccess = new LibraryAccess();
                 // Uses a different midwife source from the one Av_Antenatal uses for its LMC list.
-                var sitems = ds.GetAllApptrakMidwives();
-                foreach (var item in sitems)
+                var items = libraryAccess.GetAllApptrakMidwives();
+                foreach (var item in items)
                 {
-                    _mcs.Add(item);
+                    collection.Add(item);
                 }
-                return _mcs;
+                return collection;
             }
         }
 
@@ -232,14 +232,14 @@ namespace PriviLor.ServiceModels
         {
             get
             {
-                var _mcs = new ObservableCollection<T_AppointmentType>();
-                var ds = new LibraryAccess();
-                var sitems = ds.GetAllAppointmentTypes();
-                foreach (var item in sitems)
+                var collection = new ObservableCollection<T_AppointmentType>();
+                var libraryAccess = new LibraryAccess();
+                var items = libraryAccess.GetAllAppointmentTypes();
+                foreach (var item in items)
                 {
-                    _mcs.Add(item);
+                    collection.Add(item);
                 }
-                return _mcs;
+                return collection;
             }
         }
 
@@ -281,14 +281,14 @@ namespace PriviLor.ServiceModels
         {
             get
             {
-                var _mcs = new ObservableCollection<T_AppointmentsStatus>();
-                var ds = new LibraryAccess();
-                var sitems = ds.GetAllAppointmentStatuses();
-                foreach (var item in sitems)
+                var collection = new ObservableCollection<T_AppointmentsStatus>();
+                var libraryAccess = new LibraryAccess();
+                var items = libraryAccess.GetAllAppointmentStatuses();
+                foreach (var item in items)
                 {
-                    _mcs.Add(item);
+                    collection.Add(item);
                 }
-                return _mcs;
+                return collection;
             }
         }
     }

@@ -53,8 +53,7 @@ namespace PriviLor.ServiceModels
                     return string.Empty;
 
                 // Day-first format, for example 5 March 2024 shows as "05/03/2024".
-                var str = DateDiscussed.Value.ToString("dd/MM/yyyy");
-                return str;
+                return DateDiscussed.Value.ToString("dd/MM/yyyy");
             }
         }
 
