@@ -31,7 +31,7 @@ namespace PriviLor.Droid
         /// <summary>
         /// Empties the log instead of deleting it; nothing happens if the file is missing.
         /// </summary>
-        public void RestErrorLog()
+        public void ResetErrorLog()
         {
             string errorFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Fatal.log");
 

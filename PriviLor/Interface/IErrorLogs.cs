@@ -4,6 +4,6 @@ namespace PriviLor.Interface
     {
         string GetError { get; }
 
-        void RestErrorLog();
+        void ResetErrorLog();
     }
 }

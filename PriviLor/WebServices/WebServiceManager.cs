@@ -235,7 +235,7 @@ namespace PriviLor.WebServices
                 // log, so the next sync sends it again.
                 if (reult)
                 {
-                    errorLogs.RestErrorLog();
+                    errorLogs.ResetErrorLog();
                 }
             }
             else

@@ -155,7 +155,7 @@ namespace PriviLor.Tests
                 Assert.Contains("TaskScheduler_UnobservedTaskException", log);
                 Assert.Contains("second", log);
                 Assert.DoesNotContain("first", log);
-                logs.RestErrorLog();
+                logs.ResetErrorLog();
                 Assert.Equal("", logs.GetError);
             }
         }
