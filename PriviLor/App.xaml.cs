@@ -14,7 +14,7 @@ namespace PriviLor
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class App : Application
     {
-        string SDfileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "SyncDateAU.txt");
+        string syncDateFileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "SyncDateAU.txt");
         string LastSyncDate = "";
         DateTime Todaydate = DateTime.Now.Date;
 
@@ -103,15 +103,15 @@ namespace PriviLor
         {
             // Refreshed because the app may resume on a later day than it was constructed.
             Todaydate = DateTime.Now.Date;
-            if (File.Exists(SDfileName))
+            if (File.Exists(syncDateFileName))
             {
-                LastSyncDate = File.ReadAllText(SDfileName);
+                LastSyncDate = File.ReadAllText(syncDateFileName);
             }
             else
             {
                 // A first run records the day before, so a sync that fails today is retried on the
                 // next start or resume; a sync that completes records today.
-                File.WriteAllText(SDfileName, Todaydate.AddDays(-1).ToString("yyyy-MM-dd"));
+                File.WriteAllText(syncDateFileName, Todaydate.AddDays(-1).ToString("yyyy-MM-dd"));
                 return true;
             }
 
@@ -156,7 +156,7 @@ namespace PriviLor
                     // Reached only when every download above finished without throwing, so a
                     // failed or offline sync leaves the stored date unchanged and the next start
                     // or resume tries again.
-                    File.WriteAllText(SDfileName, Todaydate.ToString("yyyy-MM-dd"));
+                    File.WriteAllText(syncDateFileName, Todaydate.ToString("yyyy-MM-dd"));
                     await Application.Current.MainPage.DisplayAlert("Sync", "Automatic Daily Synchronization Completed!", "OK");
                 }
             }

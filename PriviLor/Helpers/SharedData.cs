@@ -79,10 +79,10 @@ namespace PriviLor.Helpers
             {
                 return new ObservableCollection<SelectionItemModel>
                 {
-                    new SelectionItemModel { ItemValue = 0, ItemDescription = "-", DisplayOrder = 1, IsBusy = false },
-                    new SelectionItemModel { ItemValue = 1, ItemDescription = "Satisfactory", DisplayOrder = 2, IsBusy = false },
-                    new SelectionItemModel { ItemValue = 2, ItemDescription = "Refer", DisplayOrder = 3, IsBusy = false },
-                    new SelectionItemModel { ItemValue = 3, ItemDescription = "Known Defect", DisplayOrder = 4, IsBusy = false }
+                    new SelectionItemModel { ItemValue = (int)AssesmentOutcome.None, ItemDescription = "-", DisplayOrder = 1, IsBusy = false },
+                    new SelectionItemModel { ItemValue = (int)AssesmentOutcome.Satisfactory, ItemDescription = "Satisfactory", DisplayOrder = 2, IsBusy = false },
+                    new SelectionItemModel { ItemValue = (int)AssesmentOutcome.Refer, ItemDescription = "Refer", DisplayOrder = 3, IsBusy = false },
+                    new SelectionItemModel { ItemValue = (int)AssesmentOutcome.KnownDefect, ItemDescription = "Known Defect", DisplayOrder = 4, IsBusy = false }
                 };
             }
         }
@@ -109,11 +109,11 @@ namespace PriviLor.Helpers
             {
                 return new ObservableCollection<SelectionItemModel>
                 {
-                    new SelectionItemModel { ItemValue = 0, ItemDescription = "-", DisplayOrder = 1, IsBusy = false },
-                    new SelectionItemModel { ItemValue = 1, ItemDescription = "Fully BreastFed", DisplayOrder = 2, IsBusy = false },
-                    new SelectionItemModel { ItemValue = 2, ItemDescription = "Partial BreastFed", DisplayOrder = 3, IsBusy = false },
-                    new SelectionItemModel { ItemValue = 3, ItemDescription = "Formula", DisplayOrder = 4, IsBusy = false },
-                    new SelectionItemModel { ItemValue = 4, ItemDescription = "Weaned", DisplayOrder = 5, IsBusy = false }
+                    new SelectionItemModel { ItemValue = (int)FeedingProfiles.None, ItemDescription = "-", DisplayOrder = 1, IsBusy = false },
+                    new SelectionItemModel { ItemValue = (int)FeedingProfiles.FullyBreastFed, ItemDescription = "Fully BreastFed", DisplayOrder = 2, IsBusy = false },
+                    new SelectionItemModel { ItemValue = (int)FeedingProfiles.PartialBreastFed, ItemDescription = "Partial BreastFed", DisplayOrder = 3, IsBusy = false },
+                    new SelectionItemModel { ItemValue = (int)FeedingProfiles.Formula, ItemDescription = "Formula", DisplayOrder = 4, IsBusy = false },
+                    new SelectionItemModel { ItemValue = (int)FeedingProfiles.Weaned, ItemDescription = "Weaned", DisplayOrder = 5, IsBusy = false }
                 };
             }
         }

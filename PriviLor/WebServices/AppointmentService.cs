@@ -63,16 +63,15 @@ namespace PriviLor.WebServices
         /// <summary>
         /// Synchronize applintment notification kind of single upload, download
         /// </summary>
-        /// <param name="av"></param>
+        /// <param name="appointment"></param>
         /// <returns></returns>
-        internal async Task<int> SyncAppointment(Av_Appointment av)
+        internal async Task<int> SyncAppointment(Av_Appointment appointment)
         {
             // Sends one appointment on its own and returns the id the server gives it.
-            string ADPATER_URL = SINGLE_APPOINTMENT_POST_ENDPOINT;
             try
             {
-                string postData = JsonConvert.SerializeObject(av, SerializerSettings);
-                var request = await BuildPostRequest(ADPATER_URL, postData);
+                string postData = JsonConvert.SerializeObject(appointment, SerializerSettings);
+                var request = await BuildPostRequest(SINGLE_APPOINTMENT_POST_ENDPOINT, postData);
                 if (request != null)
                 {
                     var strMessage = await ExecutePostRequestWithResponse(request);

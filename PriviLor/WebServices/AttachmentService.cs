@@ -58,8 +58,8 @@ namespace PriviLor.WebServices
         {
             byte[] result = null;
             // The id is appended as a path segment, e.g. 42 gives api/GetAttachment/42.
-            string ADPATER_URL = ATTACHMENT_GET_SINGLE_ENDPOINT + "/" + attachmentID.ToString();
-            var request = BuildGetRequest(ADPATER_URL);
+            string url = ATTACHMENT_GET_SINGLE_ENDPOINT + "/" + attachmentID.ToString();
+            var request = BuildGetRequest(url);
             if (request != null)
             {
                 // Every failure, including an empty reply, is swallowed, so callers only see a
@@ -69,8 +69,8 @@ namespace PriviLor.WebServices
                     var strMessage = await ExecuteGetRequestAsync(request);
                     if (!String.IsNullOrEmpty(strMessage))
                     {
-                        BinaryResponseMessage RESULT = JsonConvert.DeserializeObject<BinaryResponseMessage>(strMessage);
-                        result = RESULT.Data;
+                        BinaryResponseMessage message = JsonConvert.DeserializeObject<BinaryResponseMessage>(strMessage);
+                        result = message.Data;
                     }
                     else
                         throw new Exception("Message was empty/null");
@@ -96,8 +96,7 @@ namespace PriviLor.WebServices
         public async Task<bool> uploadAttachment(string fileName, string description, string date, int pregID, byte[] fileContent)
         {
             bool result = false;
-            string ADPATER_URL = ATTACHMENT_UPLOAD_SINGLE_ENDPOINT;
-            var request = await BuildPostRequest(ADPATER_URL, fileContent);
+            var request = await BuildPostRequest(ATTACHMENT_UPLOAD_SINGLE_ENDPOINT, fileContent);
             // File metadata travels in headers because the body holds the raw bytes.
             request.Headers.Add("FileName", fileName);
             request.Headers.Add("FileDescription", description);

@@ -84,8 +84,7 @@ namespace PriviLor.WebServices
 
             #region Madwife profile
 
-            string ADPATER_URL = MIDWIFE_PROFILE_GET_ENDPOINT ;
-            var request = BuildGetRequest(ADPATER_URL);
+            var request = BuildGetRequest(MIDWIFE_PROFILE_GET_ENDPOINT);
             if (request != null)
             {
                 try
@@ -120,14 +119,13 @@ namespace PriviLor.WebServices
             item.IsBusy = true;
             ResetSyncModel(item);
 
-            string ADPATER_URL = POST_ERROR_FILE_ENDPOINT;
             string postData = JsonConvert.SerializeObject(new ResponseMessage()
             {
                 Message = log,
                 IsSuccess = false
             }, SerializerSettings);
 
-            var request = await BuildPostRequest(ADPATER_URL, postData);
+            var request = await BuildPostRequest(POST_ERROR_FILE_ENDPOINT, postData);
             // When no request is built, IsBusy stays set and false is returned.
             if (request != null)
             {

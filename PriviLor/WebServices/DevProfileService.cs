@@ -47,8 +47,7 @@ namespace PriviLor.WebServices
         #region Utilities
         private async Task DownloadDevProfiles(List<Av_DevProfile> devProfileList, SyncModel item)
         {
-            string ADPATER_URL = DEVPROFILE_GET_ENDPOINT;
-            var request = BuildGetRequest(ADPATER_URL);
+            var request = BuildGetRequest(DEVPROFILE_GET_ENDPOINT);
             if (request != null)
             {
                 try
@@ -84,7 +83,6 @@ namespace PriviLor.WebServices
 
         private async Task<bool> UploadDevProfiles(SyncModel item)
         {
-            string ADPATER_URL = DEVPROFILE_POST_ENDPOINT;
             var adapterDevProfile = new DevprofileAccess();
             var devProfileList = adapterDevProfile.GetItemsToUpload();
             string postData = null;
@@ -93,7 +91,7 @@ namespace PriviLor.WebServices
             if (devProfileList.Count > 0)
                 postData = JsonConvert.SerializeObject(devProfileList, SerializerSettings);
 
-            return await UploadAsync(item, ADPATER_URL, postData);
+            return await UploadAsync(item, DEVPROFILE_POST_ENDPOINT, postData);
         }
 
         #endregion

@@ -39,8 +39,8 @@ namespace PriviLor.WebServices
                     {
                         stream.Write(buff, 0, buff.Length);
                     }
-                    using (var responseS = (HttpWebResponse)await request.GetResponseAsync())
-                    using (var stream = responseS.GetResponseStream())
+                    using (var response = (HttpWebResponse)await request.GetResponseAsync())
+                    using (var stream = response.GetResponseStream())
                     {
                         if (stream == null)
                         {

@@ -49,15 +49,13 @@ namespace PriviLor.WebServices
         /// </summary>
         protected async Task<string> ExecuteGetRequestAsync(HttpWebRequest request)
         {
-            var json = string.Empty;
             try
             {
-                using (var responseS = (HttpWebResponse)await request.GetResponseAsync())
-                using (var stream = responseS.GetResponseStream())
+                using (var response = (HttpWebResponse)await request.GetResponseAsync())
+                using (var stream = response.GetResponseStream())
                 using (var sr = new StreamReader(stream, Encoding.UTF8))
                     {
-                        json = sr.ReadToEnd();
-                        return json;
+                        return sr.ReadToEnd();
                     }
             }
             catch (Exception)
@@ -124,22 +122,22 @@ namespace PriviLor.WebServices
         /// </summary>
         protected async Task<HttpStatusCode> ExecutePostRequest(HttpWebRequest request)
         {
-            using (var responseS = (HttpWebResponse)await request.GetResponseAsync())
-            using (var stream = responseS.GetResponseStream())
+            using (var response = (HttpWebResponse)await request.GetResponseAsync())
+            using (var stream = response.GetResponseStream())
             {
                 if (stream == null)
                 {
                     throw new InvalidOperationException("WebResponse not received.");
                 }
 
-                return responseS.StatusCode;
+                return response.StatusCode;
             }
         }
 
         protected async Task<string> ExecutePostRequestWithResponse(HttpWebRequest request)
         {
-            using (var responseS = (HttpWebResponse)await request.GetResponseAsync())
-            using (var stream = responseS.GetResponseStream())
+            using (var response = (HttpWebResponse)await request.GetResponseAsync())
+            using (var stream = response.GetResponseStream())
             {
                 if (stream == null)
                 {
@@ -148,8 +146,7 @@ namespace PriviLor.WebServices
 
                 using (var reader = new StreamReader(stream))
                 {
-                    var result = reader.ReadToEnd();
-                    return result;
+                    return reader.ReadToEnd();
                 }
             }
         }
@@ -308,10 +305,10 @@ namespace PriviLor.WebServices
                     var request = await BuildPostRequest(endpoint, content);
                     if (request != null)
                     {
-                        var responseS = await ExecutePostRequest(request);
+                        var statusCode = await ExecutePostRequest(request);
                         // Only 200 and 201 count as success. Other codes are caught below as a
                         // plain failure.
-                        if ((responseS == HttpStatusCode.OK) || (responseS == HttpStatusCode.Created))
+                        if ((statusCode == HttpStatusCode.OK) || (statusCode == HttpStatusCode.Created))
                         {
                             item.Color = ExpectConstants.GREEN;
                             success = true;

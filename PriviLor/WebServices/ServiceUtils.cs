@@ -10,12 +10,12 @@ namespace PriviLor.WebServices
         /// </summary>
         public static string BuildUri(string path)
         {
-            var _appSettings = DependencyService.Get<IAppSettings>(DependencyFetchTarget.GlobalInstance);
+            var appSettings = DependencyService.Get<IAppSettings>(DependencyFetchTarget.GlobalInstance);
             var builder = new System.UriBuilder
             {
-                Scheme = _appSettings.WebserverProtocol,
-                Host = _appSettings.WebserverUrl,
-                Port = _appSettings.Port,
+                Scheme = appSettings.WebserverProtocol,
+                Host = appSettings.WebserverUrl,
+                Port = appSettings.Port,
                 Path = path
             };
 

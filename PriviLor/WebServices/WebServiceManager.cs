@@ -24,8 +24,8 @@ namespace PriviLor.WebServices
         /// </summary>
         static AuthToken _authToken;
 
-        SemaphoreSlim ss = new SemaphoreSlim(0, 1);
-        TaskQueue tq = new TaskQueue();
+        SemaphoreSlim semaphore = new SemaphoreSlim(0, 1);
+        TaskQueue taskQueue = new TaskQueue();
 
         public WebServiceManager()
         {
@@ -230,10 +230,10 @@ namespace PriviLor.WebServices
             if (content != "")
             {
                 CommonService service = new CommonService(_authToken);
-                bool reult = await service.UploadErrorLog(item, content);
+                bool uploaded = await service.UploadErrorLog(item, content);
                 // The local log is reset only after a successful upload. A failed upload keeps the
                 // log, so the next sync sends it again.
-                if (reult)
+                if (uploaded)
                 {
                     errorLogs.ResetErrorLog();
                 }
