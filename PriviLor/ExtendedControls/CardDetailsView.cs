@@ -17,7 +17,7 @@ namespace PriviLor.ExtendedControls
         public CardDetailsView(Av_Client card)
         {
 
-            var label1 = new Label
+            var fullNameLabel = new Label
             {
                 FormattedText = card.FullName,
                 FontSize = 14,
@@ -25,7 +25,7 @@ namespace PriviLor.ExtendedControls
                 LineBreakMode = LineBreakMode.NoWrap
             };
 
-            var label2 = new Label
+            var nhiNumberLabel = new Label
             {
                 FormattedText = card.NHINumber,
                 FontSize = 12,
@@ -34,7 +34,7 @@ namespace PriviLor.ExtendedControls
 
             };
 
-            var label3 = new Label
+            var gestationLabel = new Label
             {
                 FormattedText = string.IsNullOrEmpty(card.Gestation) ? "" : card.Gestation,
                 FontSize = 12,
@@ -75,7 +75,7 @@ namespace PriviLor.ExtendedControls
                     break;
             }
 
-            var label5 = new Label()
+            var midwifeNameLabel = new Label()
             {
                 FormattedText = card.MidWifeName,
                 TextColor = midwifeColor,
@@ -111,11 +111,11 @@ namespace PriviLor.ExtendedControls
 
             };
 
-            grid.Children.Add(label1, 0, 1, 0, 1);
-            grid.Children.Add(label2, 0, 1, 1, 2);
-            grid.Children.Add(label3, 0, 1, 2, 3);
+            grid.Children.Add(fullNameLabel, 0, 1, 0, 1);
+            grid.Children.Add(nhiNumberLabel, 0, 1, 1, 2);
+            grid.Children.Add(gestationLabel, 0, 1, 2, 3);
             grid.Children.Add(labelEDD, 0, 1, 3, 4);
-            grid.Children.Add(label5, 0, 1, 4, 5);
+            grid.Children.Add(midwifeNameLabel, 0, 1, 4, 5);
 
             Content = grid;
         }

@@ -49,7 +49,7 @@ namespace PriviLor.ExtendedControls
                     TextColor = Color.Black
                 }, 0, 1, 0, 1);
 
-                StackLayout cardView = new StackLayout() { Spacing = 2, Orientation = StackOrientation.Vertical };
+                StackLayout cardStack = new StackLayout() { Spacing = 2, Orientation = StackOrientation.Vertical };
 
                 TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer();
 
@@ -63,18 +63,18 @@ namespace PriviLor.ExtendedControls
                 // The recognizer covers the whole grid, card area included, not only the header.
                 container.GestureRecognizers.Add(tapGestureRecognizer);
 
-                foreach (Av_Client cardList in groupCards.GroupClients)
+                foreach (Av_Client client in groupCards.GroupClients)
                 {
-                        var cardCell = new CardView(cardList);
+                        var cardCell = new CardView(client);
                         cardCell.Tapped += (s, e) =>
                         {
                             var clientView = new ClientDetailsView() { BindingContext = e.Client };
                             Navigation.PushAsync(clientView, true);
                         };
-                        cardView.Children.Add(cardCell);
+                        cardStack.Children.Add(cardCell);
                 }
                 // Spans all three columns in row 1 so the cards get the full width.
-                container.Children.Add(cardView, 0, 3, 1, 2);
+                container.Children.Add(cardStack, 0, 3, 1, 2);
 
                 groupStack.Children.Add(container);
             }

@@ -58,8 +58,8 @@ namespace PriviLor.ExtendedControls
 
             if (card != null)
             {
-                var composeNoteTapGestureRecognizer = new TapGestureRecognizer();
-                composeNoteTapGestureRecognizer.Tapped += async (s, e) =>
+                var tapGestureRecognizer = new TapGestureRecognizer();
+                tapGestureRecognizer.Tapped += async (s, e) =>
                 {
 
                     if (iconType == 1)
@@ -74,7 +74,7 @@ namespace PriviLor.ExtendedControls
                         await Navigation.PushAsync(clientView, true);
                     }
                };
-                iconLabelStack.GestureRecognizers.Add(composeNoteTapGestureRecognizer);
+                iconLabelStack.GestureRecognizers.Add(tapGestureRecognizer);
             }
 
             // The view itself stays white whatever backgroundcolor is.

@@ -44,8 +44,7 @@ namespace PriviLor.ViewModels
                     {
                         topicList.Add(careplan);
                     }
-                    GroupViewModel<string, Av_CarePlan> GroupModel = new GroupViewModel<string, Av_CarePlan>(key ?? string.Empty, topicList);
-                    GroupedCarePlans.Add(GroupModel);
+                    GroupedCarePlans.Add(new GroupViewModel<string, Av_CarePlan>(key ?? string.Empty, topicList));
                 }
                 // This is always false after loading; nothing here checks for missing topics.
                 HasMissingTopics = false;

@@ -76,20 +76,20 @@ namespace PriviLor.ViewModels
                 // Expects dd/MM/yyyy: for "15/03/2024" Substring(3, 7) gives "03/2024", which
                 // becomes "Mar/2024".
                 monthKey = babyDOB.Trim().Substring(3, 7);
-                string[] arr = monthKey.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] monthAndYear = monthKey.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
                 // A month outside 1 to 12 or a non-numeric month throws here, as the exception is
                 // not caught.
-                string monthName = MonthNames[Convert.ToInt16(arr[0]) - 1];
+                string monthName = MonthNames[Convert.ToInt16(monthAndYear[0]) - 1];
 
-                monthKey = string.Format("{0}/{1}", monthName, arr[1]);
+                monthKey = string.Format("{0}/{1}", monthName, monthAndYear[1]);
             }
             else if (!string.IsNullOrEmpty(agreedEdd) && agreedEdd.Trim().Length == 10)
             {
                 monthKey = agreedEdd.Trim().Substring(3, 7);
-                string[] arr = monthKey.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-                string monthName = MonthNames[Convert.ToInt16(arr[0]) - 1];
+                string[] monthAndYear = monthKey.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+                string monthName = MonthNames[Convert.ToInt16(monthAndYear[0]) - 1];
 
-                monthKey = string.Format("{0}/{1}", monthName, arr[1]);
+                monthKey = string.Format("{0}/{1}", monthName, monthAndYear[1]);
             }
 
             return monthKey;
@@ -142,22 +142,22 @@ namespace PriviLor.ViewModels
             /// Returns the trimmed birth date if 10 characters long, else the trimmed agreed due
             /// date if 10 characters long, else null.
             /// </summary>
-            private string GetCompareString(Av_Client c)
+            private string GetCompareString(Av_Client client)
             {
                 string retVal = null;
                 bool emptyBabyDob = true;
-                if (!string.IsNullOrEmpty(c.BabyDOB))
+                if (!string.IsNullOrEmpty(client.BabyDOB))
                 {
-                    string babyDOb = c.BabyDOB.Trim();
+                    string babyDOb = client.BabyDOB.Trim();
                     if (babyDOb.Length == 10)
                     {
                         emptyBabyDob = false;
                         retVal = babyDOb;
                     }
                 }
-                if (emptyBabyDob && !string.IsNullOrEmpty(c.AgreedEDD))
+                if (emptyBabyDob && !string.IsNullOrEmpty(client.AgreedEDD))
                 {
-                    string edd = c.AgreedEDD.Trim();
+                    string edd = client.AgreedEDD.Trim();
                     if (edd.Length == 10)
                     {
                         retVal = edd;

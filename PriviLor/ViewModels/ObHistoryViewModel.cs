@@ -28,9 +28,8 @@ namespace PriviLor.ViewModels
                 {
                     ObHistory = obHistory.First();
                 }
-                var obHistoryDetails = obHistoryAccess.GetlAllDetails(m_clientId);
                 // Details are stored as returned, without copying into a list.
-                ObHistoryDetails = obHistoryDetails;
+                ObHistoryDetails = obHistoryAccess.GetlAllDetails(m_clientId);
             }
         }
     }

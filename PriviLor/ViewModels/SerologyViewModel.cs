@@ -19,9 +19,9 @@ namespace PriviLor.ViewModels
             // Serology is read through the shared CommonAccess rather than a dedicated access
             // class.
             var commonAccess = new CommonAccess();
-            foreach (var obj in commonAccess.GetAllAv_Serology(m_clientId))
+            foreach (var serology in commonAccess.GetAllAv_Serology(m_clientId))
             {
-                Serology.Add(obj);
+                Serology.Add(serology);
             }
         }
     }

@@ -27,10 +27,10 @@ namespace PriviLor.ViewModels
         {
             if (LabResults.Count > 0)
             {
-                foreach (var abnormalresult in LabResults)
+                foreach (var result in LabResults)
                 {
                     var labView = new TestResultsItemView();
-                    labView.BindingContext = abnormalresult;
+                    labView.BindingContext = result;
                     // Each result gets its own view page with that result as its binding context.
                     Pages.Add(labView);
                 }

@@ -27,11 +27,11 @@ namespace PriviLor.ViewModels
         {
             if (LabResults.Count > 0)
             {
-                foreach (var abnormalresult in LabResults)
+                foreach (var result in LabResults)
                 {
                     var labView = new TestResultsItemView();
 
-                    labView.BindingContext = abnormalresult;
+                    labView.BindingContext = result;
                     Pages.Add(labView);
                 }
             }

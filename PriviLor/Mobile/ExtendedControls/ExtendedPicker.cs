@@ -191,10 +191,10 @@ namespace PriviLor.Mobile.ExtendedControls
                     {
                         // Every runtime field must be equal, including private and backing fields;
                         // two null fields count as equal. The first difference ends the loop.
-                        foreach (var prop in val1.GetType().GetRuntimeFields())
+                        foreach (var field in val1.GetType().GetRuntimeFields())
                         {
-                            var val1Value = prop.GetValue(val1);
-                            var val2Value = prop.GetValue(val2);
+                            var val1Value = field.GetValue(val1);
+                            var val2Value = field.GetValue(val2);
 
                             if (!Object.Equals(val1Value, val2Value))
                             {
