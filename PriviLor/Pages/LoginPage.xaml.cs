@@ -41,7 +41,6 @@ namespace PriviLor.Pages
 
             if (NetworkService.IsConnected)
             {
-                Button button = (Button)sender;
                 string _username = username.Text;
                 string _password = password.Text;
 
@@ -90,9 +89,9 @@ namespace PriviLor.Pages
                         throw new Exception("Please provide username and password");
                     }
                 }
-                catch (Exception d)
+                catch (Exception ex)
                 {
-                    prompt.Text = d.Message;
+                    prompt.Text = ex.Message;
                 }
 
             }

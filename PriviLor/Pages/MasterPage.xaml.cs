@@ -34,7 +34,7 @@ namespace PriviLor.Pages
             };
             if (Detail is NavigationPage)
             {
-                (Detail as NavigationPage).BarBackgroundColor = Color.FromHex("#FF00ACD0");
+                (Detail as NavigationPage).BarBackgroundColor = ExpectConstants.EXPECT_BLUE;
             }
 
             Master.Icon = ExpectConstants.Icons.PageMenu;
@@ -59,39 +59,39 @@ namespace PriviLor.Pages
                 {
                     // Ids 8 and 9 have no case of their own and, like any other unlisted id, fall
                     // to the default and open Settings.
-                    case 1:
+                    case (int)ExpectConstants.Pages.ClientInfoPage:
                         Detail =new NavigationPage(new ClientInfoView(client));
                         break;
-                    case 2:
+                    case (int)ExpectConstants.Pages.AntenatalPage:
                         Detail = new NavigationPage(new AntenatalListView(client));
                         break;
-                    case 3:
+                    case (int)ExpectConstants.Pages.LabPage:
                         Detail = new NavigationPage(new LabScanListView(client));
                         break;
-                    case 4:
+                    case (int)ExpectConstants.Pages.NotesPage:
                         Detail = new NavigationPage(new NotesView(client));
                         break;
-                    case 5:
+                    case (int)ExpectConstants.Pages.PostnatalPage:
                         Detail = new NavigationPage(new PostnatalListView(client));
                         break;
-                    case 6:
+                    case (int)ExpectConstants.Pages.CarePlanPage:
                         Detail = new NavigationPage(new CarePlansView(client));
                         break;
-                    case 7:
+                    case (int)ExpectConstants.Pages.AppointmentsPage:
                         Detail = new NavigationPage(new AppointmentsView(client));
                         break;
-                    case 10:
+                    case (int)ExpectConstants.Pages.SettingsPage:
                         Detail = new NavigationPage(new SettingsView());
                         break;
                     // SyncData is async void and is not awaited, so the menu closes at once while
                     // the downloads carry on in the background.
-                    case 11:
+                    case (int)ExpectConstants.Pages.SyncPage:
                         SyncData();
                         break;
-                    case 12:
+                    case (int)ExpectConstants.Pages.AboutPage:
                         Detail = new NavigationPage(new AboutView());
                         break;
-                    case 13:
+                    case (int)ExpectConstants.Pages.AttachmentListPage:
                         Detail = new NavigationPage(new AttachmentsList(client));
                         break;
                     default:

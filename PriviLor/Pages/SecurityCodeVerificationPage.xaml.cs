@@ -22,7 +22,7 @@ namespace PriviLor.Pages
         /// Holds the date of the last complete sync as yyyy-MM-dd, in the personal documents
         /// folder.
         /// </summary>
-        string SDfileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "SyncDateAU.txt");
+        string syncDateFileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "SyncDateAU.txt");
         /// <summary>
         /// Refreshed when the downloads finish, so a sync finishing after midnight records that
         /// day.
@@ -88,7 +88,7 @@ namespace PriviLor.Pages
 
                         // Written only after every download succeeds, replacing any earlier date.
                         Todaydate = DateTime.Now.Date;
-                        File.WriteAllText(SDfileName, Todaydate.ToString("yyyy-MM-dd"));
+                        File.WriteAllText(syncDateFileName, Todaydate.ToString("yyyy-MM-dd"));
 
                         prompt.Text = "Success";
                         SendToHomePage();
@@ -103,9 +103,9 @@ namespace PriviLor.Pages
 
                    
                 }
-                catch (Exception c)
+                catch (Exception ex)
                 {
-                    prompt.Text = c.Message;
+                    prompt.Text = ex.Message;
                     prompt.TextColor = Color.Red;
                 }
 
@@ -149,9 +149,9 @@ namespace PriviLor.Pages
                 prompt.Text = "Security code sent. Check your email.";
 
             }
-            catch (Exception c)
+            catch (Exception ex)
             {
-                prompt.Text = c.Message;
+                prompt.Text = ex.Message;
                 prompt.TextColor = Color.Red;
             }
 

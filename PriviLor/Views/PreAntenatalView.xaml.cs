@@ -10,12 +10,12 @@ using Xamarin.Forms.Xaml;
 
 namespace PriviLor.Views
 {
+    /// <summary>
+    /// Page for one client's antenatal visits, shown one at a time; reloads its list every time
+    /// it appears, so edits made on other pages show up on return.
+    /// </summary>
     public partial class PreAntenatalView : ContentPage, ICommonView
     {
-        /// <summary>
-        /// Page for one client's antenatal visits, shown one at a time; reloads its list every time
-        /// it appears, so edits made on other pages show up on return.
-        /// </summary>
         Av_Client m_client;
         List<ToolbarItem> m_toolbarItems;
         AntenatalViewModel model;
@@ -169,8 +169,8 @@ namespace PriviLor.Views
 
         void Page_Disappearing(object sender, EventArgs e)
         {
-            CreateAntenatalView thisView = (sender as CreateAntenatalView);
-            thisView.Disappearing -= Page_Disappearing;
+            CreateAntenatalView page = (sender as CreateAntenatalView);
+            page.Disappearing -= Page_Disappearing;
             // This only hides the empty message; the visit list itself is refreshed by the next
             // OnAppearing.
             if(model.Antenatals.Count > 0 && nothingMessage.IsVisible)

@@ -8,11 +8,11 @@ using Xamarin.Forms;
 
 namespace PriviLor.Views
 {
+    /// <summary>
+    /// Page listing a client's babies; read-only, with no create, edit or delete.
+    /// </summary>
     public partial class PreBabyView : ContentPage, ICommonView
     {
-        /// <summary>
-        /// Page listing a client's babies; read-only, with no create, edit or delete.
-        /// </summary>
         Av_Client _client;
         /// <summary>
         /// Set once the list has loaded so that returning from the notes page does not rebuild the
@@ -53,7 +53,7 @@ namespace PriviLor.Views
                 {
                     BabyItems.ItemsSource = model.Babies;
                     if (Device.RuntimePlatform == Device.iOS)
-                        BabyItems.Margin = new Thickness(0, 44, 0, 0);
+                        BabyItems.Margin = new Thickness(0, ExpectConstants.ViewTopMarginOniOS, 0, 0);
                 }
                 else
                     Content = model.GetCustomeMessageLabel();

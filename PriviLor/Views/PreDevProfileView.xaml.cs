@@ -10,12 +10,12 @@ using Xamarin.Forms.Xaml;
 
 namespace PriviLor.Views
 {
+    /// <summary>
+    /// Page for one client's development profiles; loads once in the constructor and afterwards
+    /// keeps its list up to date in place rather than reloading.
+    /// </summary>
     public partial class PreDevProfileView : ContentPage, ICommonView
     {
-        /// <summary>
-        /// Page for one client's development profiles; loads once in the constructor and afterwards
-        /// keeps its list up to date in place rather than reloading.
-        /// </summary>
         Av_Client m_client;
         List<ToolbarItem> m_toolbarItems;
         DevprofileViewModel model;
@@ -168,18 +168,18 @@ namespace PriviLor.Views
         /// </summary>
         void Page_Disappearing(object sender, EventArgs e)
         {
-            ComposeDevProfile thisView = (sender as ComposeDevProfile);
-            thisView.Disappearing -= Page_Disappearing;
-            if (thisView.IsNewItemCreated)
+            ComposeDevProfile page = (sender as ComposeDevProfile);
+            page.Disappearing -= Page_Disappearing;
+            if (page.IsNewItemCreated)
             {
                 DevprofileAccess access = new DevprofileAccess();
-                Av_DevProfile newItem = access.GetItem(thisView.NewItemID);
+                Av_DevProfile newItem = access.GetItem(page.NewItemID);
                 // A new profile goes to the front and the carousel jumps to it, matching the
                 // newest-first position used when the list is loaded.
                 model.Devprofiles.Insert(0, newItem);
                 DevprofileItems.Position = 0;
             }
-            else if (thisView.IsItemEdited)
+            else if (page.IsItemEdited)
             {
                 // Only the first profile with a matching RowId is replaced, and the loop breaks
                 // right after, because changing the collection while enumerating it would throw.
@@ -187,7 +187,7 @@ namespace PriviLor.Views
                 {
                     // DevProfileRowID is read with .Value, so an edited result needs a row id; a
                     // page opened for create never takes this branch unless IsItemEdited is set.
-                    if (item.RowId == thisView.DevProfileRowID.Value)
+                    if (item.RowId == page.DevProfileRowID.Value)
                     {
                         DevprofileAccess access = new DevprofileAccess();
                         Av_DevProfile newItem = access.GetItem(item.RowId);

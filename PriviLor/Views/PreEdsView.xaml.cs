@@ -11,12 +11,12 @@ using PriviLor.DataAccess;
 
 namespace PriviLor.Views
 {
+    /// <summary>
+    /// Page for one client's depression screenings; reloads on every appearance and rebuilds
+    /// its toolbar as the selection changes.
+    /// </summary>
     public partial class PreEdsView : ContentPage, ICommonView
     {
-        /// <summary>
-        /// Page for one client's depression screenings; reloads on every appearance and rebuilds
-        /// its toolbar as the selection changes.
-        /// </summary>
         Av_Client m_client;
         List<ToolbarItem> m_toolbarItems;
         EdsViewModel model;
@@ -143,15 +143,15 @@ namespace PriviLor.Views
                     ToolbarItems.Add(addNewItem);
                 }
                 if(Device.RuntimePlatform == Device.iOS)
-                    layoutStack.Margin = new Thickness(0,44,0,0);
+                    layoutStack.Margin = new Thickness(0,ExpectConstants.ViewTopMarginOniOS,0,0);
                 IsBusy = false;
             });
         }
 
         void Page_Disappearing(object sender, EventArgs e)
         {
-            CreateEdsView thisView = (sender as CreateEdsView);
-            thisView.Disappearing -= Page_Disappearing;
+            CreateEdsView page = (sender as CreateEdsView);
+            page.Disappearing -= Page_Disappearing;
             if (model.Edss.Count > 0 && nothingMessage.IsVisible)
                 ReverseVisibility(false);
         }

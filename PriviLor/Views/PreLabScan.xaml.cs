@@ -7,12 +7,12 @@ using Xamarin.Forms;
 
 namespace PriviLor.Views
 {
+    /// <summary>
+    /// Page showing one client's lab and scan notes; read-only apart from writing notes, and
+    /// loaded only once.
+    /// </summary>
     public partial class PreLabScan : ContentPage, ICommonView
     {
-        /// <summary>
-        /// Page showing one client's lab and scan notes; read-only apart from writing notes, and
-        /// loaded only once.
-        /// </summary>
         Av_Client m_client;
         /// <summary>
         /// Set inside the main-thread callback, so an OnAppearing that arrives before the callback

@@ -66,8 +66,8 @@ namespace PriviLor.Views
 					{
 						// Clear first, so showing the cached items again does not add duplicates.
 						ToolbarItems.Clear();
-						foreach (ToolbarItem item2 in _toolbarItems) {
-							ToolbarItems.Add(item2);
+						foreach (ToolbarItem toolbarItem in _toolbarItems) {
+							ToolbarItems.Add(toolbarItem);
 						}
 					}
 				}

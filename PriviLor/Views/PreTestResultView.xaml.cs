@@ -35,10 +35,10 @@ namespace PriviLor.Views
                    
                     TestResultItems.ItemsSource = model.LabResults;
                     
-                    if (Xamarin.Forms.Device.RuntimePlatform == "iOS")
+                    if (Device.RuntimePlatform == Device.iOS)
                     {
                         // On iOS the list is pushed down 44 units.
-                        TestResultItems.Margin = new Thickness(0, 44, 0, 0);
+                        TestResultItems.Margin = new Thickness(0, ExpectConstants.ViewTopMarginOniOS, 0, 0);
                     }
                 }
                 else

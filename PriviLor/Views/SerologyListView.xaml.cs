@@ -33,10 +33,10 @@ namespace PriviLor.Views
             this.IsBusy = true;
             // The view model is built once per page, for this client's ID.
             model = new SerologyViewModel(m_client.ClientID);
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 // Pushes the list 44 units down on iOS so its first rows sit below the top bar.
-                this.lv_Serology.Margin = new Thickness(0, 44, 0, 0);
+                this.lv_Serology.Margin = new Thickness(0, ExpectConstants.ViewTopMarginOniOS, 0, 0);
             }
             if (model.Serology != null && model.Serology.Count > 0)
             {

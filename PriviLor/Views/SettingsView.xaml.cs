@@ -74,7 +74,7 @@ namespace PriviLor.Views
                     IsBusy = false;
                     await DisplayAlert("Completed", "Sync completed", "OK");
                 }
-                catch (Exception al)
+                catch (Exception)
                 {
                     // IsBusy is reset before the alert, so the busy state clears even when the
                     // sync fails partway.

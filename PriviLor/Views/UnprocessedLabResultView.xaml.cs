@@ -10,10 +10,10 @@ namespace PriviLor.Views
         /// <summary>
         /// Takes a list so one result can be shown through the page's ItemsSource.
         /// </summary>
-        public UnprocessedLabResultView(List<Av_LabResult> LabResult)
+        public UnprocessedLabResultView(List<Av_LabResult> labResults)
         {
             InitializeComponent();
-            TestResultItems.ItemsSource = LabResult;
+            TestResultItems.ItemsSource = labResults;
         }
     }
 }
