@@ -81,11 +81,11 @@ namespace PriviLor.Views
 
         private async void NewButtonClicked(object sender, EventArgs e)
         {
-            var p = new ComposeAppointment();
+            var composePage = new ComposeAppointment();
 
-            p.Disappearing += P_Disappearing;
+            composePage.Disappearing += P_Disappearing;
 
-            await Navigation.PushAsync(p, true);
+            await Navigation.PushAsync(composePage, true);
         }
 
         // reload the appointment list once modification is done
@@ -107,11 +107,11 @@ namespace PriviLor.Views
         {
             if (model != null && lv_Appointments.SelectedItem != null)
             {
-                var p = new ComposeAppointment(((Av_Appointment)e.SelectedItem).RowId);
+                var composePage = new ComposeAppointment(((Av_Appointment)e.SelectedItem).RowId);
 
-                p.Disappearing += P_Disappearing;
+                composePage.Disappearing += P_Disappearing;
 
-                await Navigation.PushAsync(p, true);
+                await Navigation.PushAsync(composePage, true);
 
                 // Clearing the selection lets the same row open the editor again; otherwise
                 // tapping it raises no new ItemSelected.

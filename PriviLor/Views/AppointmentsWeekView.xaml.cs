@@ -44,7 +44,7 @@ namespace PriviLor.Views
                     // The 44-unit top margin on iOS keeps the layout clear of the navigation bar.
                     if (Device.RuntimePlatform == Device.iOS)
                     {
-                        layoutStack.Margin = new Thickness(0, 44, 0, 0);
+                        layoutStack.Margin = new Thickness(0, ExpectConstants.ViewTopMarginOniOS, 0, 0);
                     }
 
                     var newToolBarButton = new ToolbarItem
@@ -59,44 +59,44 @@ namespace PriviLor.Views
 
                     // iOS labels name the current mode, while other platforms name the action that
                     // will happen; the click handlers keep both schemes in step.
-                    var toolbarButton = new ToolbarItem
+                    var myAllButton = new ToolbarItem
                     {
                         Text = "Show My appointments only",
                         Order = ToolbarItemOrder.Secondary
                     };
                     if (Device.RuntimePlatform == Device.iOS)
                     {
-                        toolbarButton.Text = "All appointments";
+                        myAllButton.Text = "All appointments";
                     }
-                    toolbarButton.Clicked += MyAllButtonClicked;
+                    myAllButton.Clicked += MyAllButtonClicked;
 
-                    ToolbarItems.Add(toolbarButton);
+                    ToolbarItems.Add(myAllButton);
 
-                    var toolbarButton1 = new ToolbarItem
+                    var dayViewButton = new ToolbarItem
                     {
                         Text = "Switch to Day view",
                         Order = ToolbarItemOrder.Secondary
                     };
                     if (Device.RuntimePlatform == Device.iOS)
                     {
-                        toolbarButton1.Text = "Week mode";
+                        dayViewButton.Text = "Week mode";
                     }
-                    toolbarButton1.Clicked += DayViewClicked;
+                    dayViewButton.Clicked += DayViewClicked;
 
-                    ToolbarItems.Add(toolbarButton1);
+                    ToolbarItems.Add(dayViewButton);
 
-                    var toolbarButton2 = new ToolbarItem
+                    var fullDayButton = new ToolbarItem
                     {
                         Text = "Switch to Full day",
                         Order = ToolbarItemOrder.Secondary
                     };
                     if (Device.RuntimePlatform == Device.iOS)
                     {
-                        toolbarButton2.Text = "Working hours";
+                        fullDayButton.Text = "Working hours";
                     }
-                    toolbarButton2.Clicked += WorkingHourClicked;
+                    fullDayButton.Clicked += WorkingHourClicked;
 
-                    ToolbarItems.Add(toolbarButton2);
+                    ToolbarItems.Add(fullDayButton);
 
             });
             
@@ -104,11 +104,11 @@ namespace PriviLor.Views
 
         private async void NewButtonClicked(object sender, EventArgs e)
         {
-            var p = new ComposeAppointment();
+            var composePage = new ComposeAppointment();
 
-            p.Disappearing += P_Disappearing;
+            composePage.Disappearing += P_Disappearing;
 
-            await Navigation.PushAsync(p, true);
+            await Navigation.PushAsync(composePage, true);
         }
 
         private async void MyAllButtonClicked(object sender, EventArgs e)
@@ -229,18 +229,18 @@ namespace PriviLor.Views
                 {
                     Scheduler.WorkingHoursDisplayMode = WorkingHoursDisplayMode.OnlyWorkingHours;
 
-                    var col = new WorkingHoursCollection();
+                    var workingHours = new WorkingHoursCollection();
                     // Working hours are 7:00 to 17:00, Monday to Friday; weekends are non-working,
                     // so in this mode they show no hours.
-                    col.Add(new TimeSpan(7, 0, 0), new TimeSpan(17, 0, 0));
+                    workingHours.Add(new TimeSpan(7, 0, 0), new TimeSpan(17, 0, 0));
 
                     Scheduler.DaysOfWeekSettings = new ScheduleDaysOfWeekSettings()
                     {
-                        Monday = new ScheduleDayOfWeekSettings() { IsWorkday = true, WorkingHours = col },
-                        Tuesday = new ScheduleDayOfWeekSettings() { IsWorkday = true, WorkingHours = col },
-                        Wednesday = new ScheduleDayOfWeekSettings() { IsWorkday = true, WorkingHours = col },
-                        Thursday = new ScheduleDayOfWeekSettings() { IsWorkday = true, WorkingHours = col },
-                        Friday = new ScheduleDayOfWeekSettings() { IsWorkday = true, WorkingHours = col },
+                        Monday = new ScheduleDayOfWeekSettings() { IsWorkday = true, WorkingHours = workingHours },
+                        Tuesday = new ScheduleDayOfWeekSettings() { IsWorkday = true, WorkingHours = workingHours },
+                        Wednesday = new ScheduleDayOfWeekSettings() { IsWorkday = true, WorkingHours = workingHours },
+                        Thursday = new ScheduleDayOfWeekSettings() { IsWorkday = true, WorkingHours = workingHours },
+                        Friday = new ScheduleDayOfWeekSettings() { IsWorkday = true, WorkingHours = workingHours },
                         Saturday = new ScheduleDayOfWeekSettings() { IsWorkday = false },
                         Sunday = new ScheduleDayOfWeekSettings() { IsWorkday = false }
                     };
@@ -306,16 +306,16 @@ namespace PriviLor.Views
         {
             // Id was set from RowId in PopulateActivities, so it always parses back to the row's
             // integer key.
-            var p = new ComposeAppointment(int.Parse(e.ClickedAppointment.Id));
+            var composePage = new ComposeAppointment(int.Parse(e.ClickedAppointment.Id));
 
-            p.Disappearing += P_Disappearing;
+            composePage.Disappearing += P_Disappearing;
 
-            await Navigation.PushAsync(p, true);
+            await Navigation.PushAsync(composePage, true);
         }
 
         public List<ScheduleResource> GenerateResource()
         {
-            List<ScheduleResource> wtz = new List<ScheduleResource>();
+            List<ScheduleResource> resources = new List<ScheduleResource>();
 
             var paletteValues = Enum.GetValues(typeof(ScheduleResourceColorScheme)).Cast<ScheduleResourceColorScheme>().ToList();
 
@@ -327,16 +327,15 @@ namespace PriviLor.Views
                 // type that other rows refer to.
                 foreach (var item in model.Appointments[0].AppointmentTypeList)
                 {
-                    string prognosisTitle = item.TypeShort;
                     // Colours cycle through the palette: with 10 schemes, the 11th type reuses the
                     // first colour.
                     ScheduleResourceColorScheme palette = paletteValues[count % paletteValues.Count];
-                    wtz.Add(new ScheduleResource(prognosisTitle, null) { ColorScheme = palette });
+                    resources.Add(new ScheduleResource(item.TypeShort, null) { ColorScheme = palette });
                     count++;
                 }
             }
 
-            return wtz;
+            return resources;
         }
     }
 }

@@ -43,7 +43,7 @@ namespace PriviLor.Views {
             Device.BeginInvokeOnMainThread(() => {
                 if (Device.RuntimePlatform == Device.iOS) {
                     // On iOS only the top margin is set and no Upload button is added.
-                    this.layoutStack.Margin = new Thickness(0, 44, 0, 0);
+                    this.layoutStack.Margin = new Thickness(0, ExpectConstants.ViewTopMarginOniOS, 0, 0);
                     return;
                 }
                 //ensures button only added once
@@ -110,11 +110,11 @@ namespace PriviLor.Views {
                         // text is returned goes to the service unparsed.
                         var fileDate = await DisplayPromptAsync("Date", "Please confirm date for this file (Leave blank for current date)", "OK", "Cancel", DateTime.Today.ToString("dd-MM-yyyy"), -1, Keyboard.Telephone, "");
 
-                        var connetion = DependencyService.Get<INetworkConnection>();
+                        var connection = DependencyService.Get<INetworkConnection>();
                         // The connection state is refreshed here so that IsConnected reflects the
                         // moment of upload.
-                        connetion.CheckNetworkConnection();
-                        if (connetion.IsConnected) {
+                        connection.CheckNetworkConnection();
+                        if (connection.IsConnected) {
                             var auth = JsonConvert.DeserializeObject<AuthToken>(Settings.GeneralSettings);
 
                             // The service is created on the first upload and reused afterwards, so

@@ -60,8 +60,7 @@ namespace PriviLor.Views
 
       // The factory hands back a new stream on every call, so the image can be read again; the
       // last one is disposed when the page disappears.
-      ImageSource source = ImageSource.FromStream(() => m_stream = new MemoryStream(imageData, false));
-      this.image.Source = source;
+      this.image.Source = ImageSource.FromStream(() => m_stream = new MemoryStream(imageData, false));
     }
 
     public bool IsCreateSupported

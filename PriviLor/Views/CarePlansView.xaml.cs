@@ -36,11 +36,11 @@ namespace PriviLor.Views
             if (m_isInitialized)
                 return;
 
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 // This pushes the content down 44 units on iOS only. It is applied once, together
                 // with the first load.
-                this.stackLayout.Margin = new Thickness(0, 44, 0, 0);
+                this.stackLayout.Margin = new Thickness(0, ExpectConstants.ViewTopMarginOniOS, 0, 0);
             }
 
             RefreshData();
@@ -63,8 +63,8 @@ namespace PriviLor.Views
         public void PopupNotesPage(int noteType)
         {
             // Null is passed through as the third argument.
-            ComposeNotes cvpage = new ComposeNotes(m_client, noteType, null);
-            this.Navigation.PushAsync(cvpage);
+            ComposeNotes notesPage = new ComposeNotes(m_client, noteType, null);
+            this.Navigation.PushAsync(notesPage);
         }
 
         void RefreshData()
@@ -91,7 +91,7 @@ namespace PriviLor.Views
                 this.listView.ItemsSource = _viewModel.GroupedCarePlans;
 
                 // Only clear the toolbar if not iOS and no missing topics
-                if ((Device.RuntimePlatform != "iOS") && (!_viewModel.HasMissingTopics))
+                if ((Device.RuntimePlatform != Device.iOS) && (!_viewModel.HasMissingTopics))
                 {
                     // Reset toolbar
                     if (this.ToolbarItems.Any())
@@ -117,10 +117,8 @@ namespace PriviLor.Views
 
         async void listView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var item = e.Item;
-
             EditCarePlanView editView = new EditCarePlanView();
-            editView.BindingContext = item;
+            editView.BindingContext = e.Item;
 
             await Navigation.PushAsync(editView);
         }
@@ -137,7 +135,7 @@ namespace PriviLor.Views
                     {
                         foreach (var topic in missingTopics)
                         {
-                            Av_CarePlan cp = new Av_CarePlan()
+                            Av_CarePlan carePlan = new Av_CarePlan()
                             {
                                 ClientID = m_client.ClientID,
                                 ClientRowID = m_client.RowId,
@@ -152,7 +150,7 @@ namespace PriviLor.Views
                             // A result of zero or less means the insert failed. The loop stops at
                             // the first failure, so topics before it stay created and the ones
                             // after it are skipped, and the refresh below still runs.
-                            if (await cpAccess.CreateLocalItemAsync(cp) <= 0)
+                            if (await cpAccess.CreateLocalItemAsync(carePlan) <= 0)
                             {
                                 await DisplayAlert("Error", "Failed to create missing topics", "OK");
                                 break; // exit foreach

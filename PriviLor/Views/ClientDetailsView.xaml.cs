@@ -40,7 +40,7 @@ namespace PriviLor.Views
 
 				// On iOS a single "Notes" button opens an action sheet, while other platforms list
 				// every note type as a secondary toolbar item.
-				if (Device.RuntimePlatform == "iOS")
+				if (Device.RuntimePlatform == Device.iOS)
 				{
 					var notesItem = new ToolbarItem
 					{
@@ -54,8 +54,8 @@ namespace PriviLor.Views
 
 					// Only note types with ItemValue below 100 are offered; the same filter and
 					// order must stay in step with the iOS action sheet.
-					var notesIems = Library.NoteTypes.Where(u => u.ItemValue < 100).OrderBy(u => u.DisplayOrder);
-					foreach (var noteItem in notesIems)
+					var noteTypes = Library.NoteTypes.Where(u => u.ItemValue < 100).OrderBy(u => u.DisplayOrder);
+					foreach (var noteItem in noteTypes)
 					{
 
 						var notesItem = new ToolbarItem
@@ -79,7 +79,7 @@ namespace PriviLor.Views
 		{
 
 			
-			if (Device.RuntimePlatform == "iOS")
+			if (Device.RuntimePlatform == Device.iOS)
 			{
 
 				var action = await DisplayActionSheet("Notes", "Cancel", null, Library.NoteTypes.Where(u => u.ItemValue < 100).OrderBy(u => u.DisplayOrder).Select(u => u.ItemDescription).ToArray());
@@ -157,17 +157,15 @@ namespace PriviLor.Views
 
 				// Tab changes can fire repeatedly, so "New" is added only when absent to avoid
 				// duplicate buttons.
-				var enteriesCreateItems = this.ToolbarItems.Where(u => u.Text == "New").Count();
-
-				if (enteriesCreateItems == 0)
+				if (this.ToolbarItems.Where(u => u.Text == "New").Count() == 0)
 				{
-					var otherItem = new ToolbarItem
+					var newButton = new ToolbarItem
 					{
 						Text = "New",
 						Order = ToolbarItemOrder.Primary,
 					};
-					otherItem.Clicked += NewButtonClicked;
-					ToolbarItems.Add(otherItem);
+					newButton.Clicked += NewButtonClicked;
+					ToolbarItems.Add(newButton);
 				}
 
 
@@ -178,7 +176,7 @@ namespace PriviLor.Views
 		{
 			Device.BeginInvokeOnMainThread(() =>
 			{
-				if(Device.RuntimePlatform == "iOS")
+				if(Device.RuntimePlatform == Device.iOS)
                 {
 					// On iOS everything except the "Notes" button is removed, including toolbar
 					// items a tab added itself.
@@ -217,20 +215,20 @@ namespace PriviLor.Views
         {
 			// Children is read before the main-thread hop; two quick appearances could both see
 			// zero and add the tabs twice.
-			var totalChildern = this.Children.Count;
+			var childCount = this.Children.Count;
 			Device.BeginInvokeOnMainThread(() =>
 			{
 
 				// OnAppearing runs every time the page returns to view, so the tabs are built only
 				// on the first pass.
-				if (totalChildern <= 0)
+				if (childCount <= 0)
 				{
 
 
 					// Tab order here is the order shown to the user; every tab receives the same
 					// client instance.
-					var clinetInfoView = new ClientInfoView(m_client);
-					this.Children.Add(clinetInfoView);
+					var clientInfoView = new ClientInfoView(m_client);
+					this.Children.Add(clientInfoView);
 					
 					
 					var preAntenatalView = new PreAntenatalView(m_client);
@@ -246,8 +244,8 @@ namespace PriviLor.Views
 					this.Children.Add(preEdsView);
 
 
-					var preSerologyView = new SerologyListView(m_client);
-					this.Children.Add(preSerologyView);
+					var serologyListView = new SerologyListView(m_client);
+					this.Children.Add(serologyListView);
 
 
 
@@ -265,11 +263,11 @@ namespace PriviLor.Views
 					var carePlansView = new CarePlansView(m_client);
 					this.Children.Add(carePlansView);
 
-					var OB_HistoryView = new ObHistoryView(m_client);
-					this.Children.Add(OB_HistoryView);
+					var obHistoryView = new ObHistoryView(m_client);
+					this.Children.Add(obHistoryView);
 
-					var attachmentsView = new AttachmentsList(m_client);
-					this.Children.Add(attachmentsView);
+					var attachmentsList = new AttachmentsList(m_client);
+					this.Children.Add(attachmentsList);
 
 				}
 
@@ -283,10 +281,10 @@ namespace PriviLor.Views
 		{
 			// The "New" button may outlive a tab change, so create support is checked again at
 			// click time.
-			var newPage = CurrentPage as ICommonView;
-			if (null != newPage && newPage.IsCreateSupported)
+			var page = CurrentPage as ICommonView;
+			if (null != page && page.IsCreateSupported)
 			{
-				newPage.PopupCreatePage();
+				page.PopupCreatePage();
 			}
 		}
 

@@ -14,7 +14,6 @@ using Plugin.Permissions.Abstractions;
 using System;
 
 using Xamarin.Forms;
-using AR = PriviLor.DataAccess;
 namespace PriviLor.Views
 {
     public partial class ClientInfoView : ContentPage, ICommonView
@@ -42,12 +41,11 @@ namespace PriviLor.Views
         {
 
             // The info button shows the first stored notification without marking it as read.
-            AR.NotificationAccess ar = new AR.NotificationAccess();
-            var doc = ar.GetFirstNotification();
-            if (doc != null)
+            NotificationAccess notificationAccess = new NotificationAccess();
+            var notification = notificationAccess.GetFirstNotification();
+            if (notification != null)
             {
-                string message = doc.Message;
-                showInfoDetails(message);
+                showInfoDetails(notification.Message);
             }
 
 
@@ -56,8 +54,8 @@ namespace PriviLor.Views
         }
         private async void showInfoDetails(string message)
         {
-            var oncall = new InfoDetailsView(message);
-            await Navigation.PushAsync(oncall, true);
+            var infoPage = new InfoDetailsView(message);
+            await Navigation.PushAsync(infoPage, true);
 
         }
         public ClientInfoView()
@@ -68,8 +66,7 @@ namespace PriviLor.Views
             {
                 InitializeComponent();
 
-                var client = new LibraryAccess().GetFirstClient();
-                m_client = client;
+                m_client = new LibraryAccess().GetFirstClient();
 
                 Icon = ExpectConstants.Icons.PageMenu;
 
@@ -80,10 +77,10 @@ namespace PriviLor.Views
                 menuItem.Clicked += ToolbarItem_Clicked;
                 this.ToolbarItems.Add(menuItem);
             }
-            catch (Exception ee)
+            catch (Exception)
             {
-                AccessBase ac = new AccessBase();
-                ac.DropTables();
+                AccessBase accessBase = new AccessBase();
+                accessBase.DropTables();
                 // GeneralSettings holds the serialized AuthToken, so clearing it forces a fresh
                 // sign-in.
                 Settings.GeneralSettings = "";
@@ -138,27 +135,27 @@ namespace PriviLor.Views
                     Command = new Command(() => DeletePhotoClicked())
                 });
             }
-            AR.NotificationAccess ar = new AR.NotificationAccess();
+            NotificationAccess notificationAccess = new NotificationAccess();
 
-            var doc = ar.GetFirstNotification();
-            if (doc != null)
+            var notification = notificationAccess.GetFirstNotification();
+            if (notification != null)
             {
-                if (doc.AlwaysShow && !notifShow)
+                if (notification.AlwaysShow && !notifShow)
                 {
                     // Paragraph closers become line breaks for plain-text display.
-                    string message = doc.Message.Replace("</P>",System.Environment.NewLine);
+                    string message = notification.Message.Replace("</P>",System.Environment.NewLine);
                     showInfoDetails(message);
                     notifShow = true;
                 }
-                else if (doc.Created > doc.ClientReadTime || doc.ClientReadTime == null)
+                else if (notification.Created > notification.ClientReadTime || notification.ClientReadTime == null)
                 {
-                    string message = doc.Message.Replace("</P>", System.Environment.NewLine);
+                    string message = notification.Message.Replace("</P>", System.Environment.NewLine);
                     showInfoDetails(message);
 
-                    doc.ClientReadTime = DateTime.Now;
+                    notification.ClientReadTime = DateTime.Now;
                     // The local read time is stored before the server call, so a failed call still
                     // suppresses the notice locally.
-                    ar.UpdateLocalItemAsync<Av_Notification>(doc);
+                    notificationAccess.UpdateLocalItemAsync<Av_Notification>(notification);
 
                     try {
 
@@ -216,10 +213,10 @@ namespace PriviLor.Views
 
 
 
-                    var docModel = BindingContext as Av_Client;
-                    if (docModel != null)
+                    var client = BindingContext as Av_Client;
+                    if (client != null)
                     {
-                        docModel.WomanImage = new FileImageSource { File = DependencyService.Get<ISaveAndLoad>().LoadClientImageFile(docModel.ClientID, docModel.MidwifeID) };
+                        client.WomanImage = new FileImageSource { File = DependencyService.Get<ISaveAndLoad>().LoadClientImageFile(client.ClientID, client.MidwifeID) };
                         deletePhoto.IsVisible = true;
                          takePhoto.IsVisible = false;
                     }
@@ -237,15 +234,15 @@ namespace PriviLor.Views
         }
         public async void DeletePhotoClicked()
         {
-            var docModel = BindingContext as Av_Client;
-            if (docModel != null)
+            var client = BindingContext as Av_Client;
+            if (client != null)
             {
                 // Only in-app photos are deleted; any other image is left untouched.
-                if (docModel.WomanImage.File.EndsWith("Profile.jpg"))
+                if (client.WomanImage.File.EndsWith("Profile.jpg"))
                 {
-                    DependencyService.Get<ISaveAndLoad>().DeleteFile(docModel.WomanImage.File);
+                    DependencyService.Get<ISaveAndLoad>().DeleteFile(client.WomanImage.File);
                     // The image now shows no file, as for a client who never took a photo.
-                    docModel.WomanImage = new FileImageSource { File = DependencyService.Get<ISaveAndLoad>().LoadClientImageFile(docModel.ClientID, docModel.MidwifeID) };
+                    client.WomanImage = new FileImageSource { File = DependencyService.Get<ISaveAndLoad>().LoadClientImageFile(client.ClientID, client.MidwifeID) };
                     deletePhoto.IsVisible = false;
                     takePhoto.IsVisible = true;
                 }
@@ -253,18 +250,18 @@ namespace PriviLor.Views
         }
         public async void OnPhoneTapped(object sender, EventArgs e)
         {
-            var number = sender as Label;
+            var phoneLabel = sender as Label;
 
             // The tapped label's text is the number dialled; an empty label does nothing.
-            if (!string.IsNullOrEmpty(number.Text))
+            if (!string.IsNullOrEmpty(phoneLabel.Text))
             {
 
-                bool canStart = await DisplayAlert("Dial a Number", "Call " + number.Text + "?", "Yes", "No");
+                bool canStart = await DisplayAlert("Dial a Number", "Call " + phoneLabel.Text + "?", "Yes", "No");
                 if (canStart)
                 {
                     var dialer = DependencyService.Get<IDialer>();
                     if (dialer != null)
-                        dialer.Dial(number.Text);
+                        dialer.Dial(phoneLabel.Text);
                 }
 
 
@@ -282,8 +279,8 @@ namespace PriviLor.Views
 
         public void PopupNotesPage(int noteType)
         {
-            var detailsPage = new ComposeNotes(m_client, noteType);
-            this.Navigation.PushAsync(detailsPage);
+            var notesPage = new ComposeNotes(m_client, noteType);
+            this.Navigation.PushAsync(notesPage);
         }
 
         public bool IsCreateSupported { get { return false; } }

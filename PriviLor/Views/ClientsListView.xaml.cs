@@ -301,14 +301,14 @@ namespace PriviLor.Views
         /// </summary>
         private void ViewCell_BindingContextChanged(object sender, EventArgs e)
         {
-            ViewCell itemPos = sender as ViewCell;
+            ViewCell cell = sender as ViewCell;
 
-            if (itemPos.BindingContext != null
-                && itemPos.BindingContext is Av_Client
-                && (itemPos.BindingContext as Av_Client).Local
+            if (cell.BindingContext != null
+                && cell.BindingContext is Av_Client
+                && (cell.BindingContext as Av_Client).Local
                 )
             {
-                itemPos.ContextActions.Clear();
+                cell.ContextActions.Clear();
             }
         }
     }

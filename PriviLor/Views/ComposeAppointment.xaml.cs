@@ -284,12 +284,12 @@ namespace PriviLor.Views
 
             if (this.midwifePicker.SelectedItem != null)
             {
-                Av_Midwife doctor = this.midwifePicker.SelectedItem as Av_Midwife;
-                appointment.DoctorID = doctor.MidWifeID;
-                appointment.MidWifeName = doctor.MidWifeName;
+                Av_Midwife midwife = this.midwifePicker.SelectedItem as Av_Midwife;
+                appointment.DoctorID = midwife.MidWifeID;
+                appointment.MidWifeName = midwife.MidWifeName;
                 // This tile colour is replaced during save by GetMidwifeTileColor for the same
                 // DoctorID.
-                appointment.MidWifeTileColour = doctor.MidWifeTileColour;
+                appointment.MidWifeTileColour = midwife.MidWifeTileColour;
             }
 
             if (this.appointmentStatusPicker.SelectedItem != null)

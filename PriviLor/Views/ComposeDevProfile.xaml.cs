@@ -52,11 +52,11 @@ namespace PriviLor.Views
                     devprofile.GPName = client.GPName;
                 }
 
-                var Midwife = clientData.GetMidWife();
-                if( Midwife != null)
+                var midwife = clientData.GetMidWife();
+                if( midwife != null)
                 {
-                    devprofile.MidWifeId = Midwife.MidWifeID;
-                    devprofile.MidWifeName = Midwife.MidWifeName;
+                    devprofile.MidWifeId = midwife.MidWifeID;
+                    devprofile.MidWifeName = midwife.MidWifeName;
                 }
             }
             else
@@ -200,7 +200,7 @@ namespace PriviLor.Views
         /// <summary>
         /// Nothing is checked here, so every save goes on to the database write.
         /// </summary>
-        private bool BindPickerData(Av_DevProfile av)
+        private bool BindPickerData(Av_DevProfile devProfile)
         {
             return true;
         }

@@ -10,12 +10,12 @@ using Plugin.Settings.Abstractions;
 
 namespace PriviLor.Views
 {
+	/// <summary>
+	/// Page for writing a new note for a client or editing an existing one; the caller reads
+	/// IsNewItemCreated, NewItemID or IsItemEdited after the page is popped.
+	/// </summary>
 	public partial class ComposeNotes : ContentPage
 	{
-		/// <summary>
-		/// Page for writing a new note for a client or editing an existing one; the caller reads
-		/// IsNewItemCreated, NewItemID or IsItemEdited after the page is popped.
-		/// </summary>
 		Av_Client m_client;
 		int? m_notesrowid;
 		Av_Note m_notes;

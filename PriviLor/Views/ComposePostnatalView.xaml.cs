@@ -9,12 +9,12 @@ using Xamarin.Forms.Xaml;
 
 namespace PriviLor.Views
 {
+	/// <summary>
+	/// Page for adding or editing a postnatal visit, with mother and baby sections switched by
+	/// two buttons.
+	/// </summary>
 	public partial class ComposePostnatalView : ExpectContentPage
 	{
-		/// <summary>
-		/// Page for adding or editing a postnatal visit, with mother and baby sections switched by
-		/// two buttons.
-		/// </summary>
 		Av_Client m_client;
 		int? m_postnatalID;
 		Av_PNVisit m_pnvisit;
@@ -56,12 +56,12 @@ namespace PriviLor.Views
 				ClientAccess access = new ClientAccess();
 				// A new visit defaults to the midwife returned by GetMidWife; when that is null
 				// the Visit by picker starts empty.
-				Av_Midwife item = access.GetMidWife();
+				Av_Midwife midwife = access.GetMidWife();
 				access.Dispose();
-				if (item != null)
+				if (midwife != null)
 				{
-					m_pnvisit.MidWifeId = item.MidWifeID;
-					m_pnvisit.MidWifeName = item.MidWifeName;
+					m_pnvisit.MidWifeId = midwife.MidWifeID;
+					m_pnvisit.MidWifeName = midwife.MidWifeName;
 				}
 
 				PostnatalAccess postnatalAccess = new PostnatalAccess();
@@ -187,13 +187,13 @@ namespace PriviLor.Views
 		/// Returns false at the first empty picker after showing its warning; the alert is not
 		/// awaited, so the caller returns straight away.
 		/// </summary>
-		bool BindPickerData(Av_PNVisit av)
+		bool BindPickerData(Av_PNVisit visit)
 		{
 			if (visitByPicker.SelectedItem != null)
 			{
-				Av_Midwife item = visitByPicker.SelectedItem as Av_Midwife;
-				av.MidWifeId = item.MidWifeID;
-				av.MidWifeName = item.MidWifeName;
+				Av_Midwife midwife = visitByPicker.SelectedItem as Av_Midwife;
+				visit.MidWifeId = midwife.MidWifeID;
+				visit.MidWifeName = midwife.MidWifeName;
 			}
 			else
 			{
@@ -202,9 +202,9 @@ namespace PriviLor.Views
 			}
 			if (locationPicker.SelectedItem != null)
 			{
-				Av_PNLocation item = locationPicker.SelectedItem as Av_PNLocation;
-				av.LocationId = item.ID;
-				av.LocationDesc = item.Description;
+				Av_PNLocation location = locationPicker.SelectedItem as Av_PNLocation;
+				visit.LocationId = location.ID;
+				visit.LocationDesc = location.Description;
 			}
 			else
 			{

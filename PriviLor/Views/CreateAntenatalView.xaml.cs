@@ -9,15 +9,15 @@ using Xamarin.Forms.Xaml;
 
 namespace PriviLor.Views
 {
+	/// <summary>
+	/// Page for adding or editing an antenatal visit; maturity is recalculated whenever either
+	/// date picker changes.
+	/// </summary>
 	public partial class CreateAntenatalView : ExpectContentPage
 	{
-		/// <summary>
-		/// Page for adding or editing an antenatal visit; maturity is recalculated whenever either
-		/// date picker changes.
-		/// </summary>
 		Av_Client m_client;
 		int? m_anteNatalID;
-		Av_Antenatal m_av;
+		Av_Antenatal m_antenatal;
 
 		public bool IsNewItemCreated { get; private set; }
 		public int NewItemID { get; private set; }
@@ -41,28 +41,28 @@ namespace PriviLor.Views
 
 			if (!anteNatalID.HasValue)
 			{
-				m_av = new Av_Antenatal();
-				m_av.ClientID = m_client.ClientID;
-				m_av.ANDate = DateTime.Today;
-				m_av.NextVisit = DateTime.Today;
+				m_antenatal = new Av_Antenatal();
+				m_antenatal.ClientID = m_client.ClientID;
+				m_antenatal.ANDate = DateTime.Today;
+				m_antenatal.NextVisit = DateTime.Today;
 				// Maturity is calculated at once so a new form opens with a value for today's
 				// date.
-				m_av.CalculateMaturity();
+				m_antenatal.CalculateMaturity();
 			}
 			else
 			{
 				AntenatalAccess access = new AntenatalAccess();
-				m_av = access.GetItem(anteNatalID.Value);
+				m_antenatal = access.GetItem(anteNatalID.Value);
 				// An empty next visit date is shown as today, since the picker needs a date.
-				m_av.NextVisit = m_av.NextVisit ?? DateTime.Today;
+				m_antenatal.NextVisit = m_antenatal.NextVisit ?? DateTime.Today;
 			}
 
-			BindingContext = m_av;
+			BindingContext = m_antenatal;
 		}
 
 		void AnDatePicker_DateSelected(object sender, DateChangedEventArgs e)
 		{
-			m_av.CalculateMaturity();
+			m_antenatal.CalculateMaturity();
 		}
 
 		private async void SaveClicked(object sender, EventArgs e)
@@ -71,18 +71,18 @@ namespace PriviLor.Views
 			{
 				AntenatalAccess access = new AntenatalAccess();
 
-				m_av.Local = true;
+				m_antenatal.Local = true;
 				// Keeps NextVisit non-null on insert even if the bound value was cleared.
-				m_av.NextVisit = m_av.NextVisit ?? DateTime.Today;
-				m_av.ClientID = m_client.ClientID;
-				m_av.ClientRowID = m_client.RowId;
-				m_av.PregID = access.GetPregIdForClient(m_av.ClientID);
+				m_antenatal.NextVisit = m_antenatal.NextVisit ?? DateTime.Today;
+				m_antenatal.ClientID = m_client.ClientID;
+				m_antenatal.ClientRowID = m_client.RowId;
+				m_antenatal.PregID = access.GetPregIdForClient(m_antenatal.ClientID);
 				// ANDate gets the current time merged in before storing; edits save the date as
 				// bound without this step or a pregnancy lookup.
-				m_av.ANDate = access.AppendTimeToDate(m_av.ANDate);
-				if (await access.CreateLocalItemAsync<Av_Antenatal>(m_av) > 0)
+				m_antenatal.ANDate = access.AppendTimeToDate(m_antenatal.ANDate);
+				if (await access.CreateLocalItemAsync<Av_Antenatal>(m_antenatal) > 0)
 				{
-					NewItemID = m_av.RowId;
+					NewItemID = m_antenatal.RowId;
 					IsNewItemCreated = true;
 					await Navigation.PopAsync();
 				}
@@ -94,7 +94,7 @@ namespace PriviLor.Views
 			else
 			{
 				AntenatalAccess access = new AntenatalAccess();
-				if (await access.UpdateLocalItemAsync<Av_Antenatal>(m_av) > 0)
+				if (await access.UpdateLocalItemAsync<Av_Antenatal>(m_antenatal) > 0)
 				{
 					IsItemEdited = true;
 					await Navigation.PopAsync();
@@ -106,7 +106,7 @@ namespace PriviLor.Views
 			}
 		}
 
-		void BindPickerData(Av_Antenatal av)
+		void BindPickerData(Av_Antenatal antenatal)
 		{
 		}
 	}

@@ -2,6 +2,7 @@ namespace PriviLor.Views
 {
     using PriviLor.DataAccess;
     using PriviLor.ServiceModels;
+    using PriviLor.Shared;
     using PriviLor.Mobile;
     using System;
     using Xamarin.Forms;
@@ -16,78 +17,78 @@ namespace PriviLor.Views
         /// Null means this page creates a new screening; a value means it edits the existing row
         /// loaded by that ID.
         /// </summary>
-        public int? AntenatalRowID { get { return m_anteNatalID; } }
+        public int? EdsRowID { get { return m_edsID; } }
 
         private Av_Client m_client;
-        private int? m_anteNatalID = null;
-        private Av_Eds m_av;
+        private int? m_edsID = null;
+        private Av_Eds m_eds;
 
-        public CreateEdsView(Av_Client client, int? anteNatalID = null)
+        public CreateEdsView(Av_Client client, int? edsID = null)
         {
             InitializeComponent();
 
             m_client = client;
-            m_anteNatalID = anteNatalID;
+            m_edsID = edsID;
 
             // With no ID a blank record is bound for the client; otherwise the stored record is
             // loaded and edited in place through the bindings.
-            if (!anteNatalID.HasValue)
+            if (!edsID.HasValue)
             {
-                m_av = new Av_Eds();
-                m_av.ClientID = m_client.ClientID;
+                m_eds = new Av_Eds();
+                m_eds.ClientID = m_client.ClientID;
             }
             else
             {
-                var edsA = new EdsAccess();
-                m_av = edsA.GetItem(anteNatalID.Value);
+                var edsAccess = new EdsAccess();
+                m_eds = edsAccess.GetItem(edsID.Value);
             }
 
             // On iOS the layout is pushed down 44 units so the content starts below the top bar.
             if (Device.RuntimePlatform == Device.iOS)
             {
-                layoutStack.Margin = new Thickness(0, 44, 0, 0);
+                layoutStack.Margin = new Thickness(0, ExpectConstants.ViewTopMarginOniOS, 0, 0);
             }
 
-            BindingContext = m_av;
+            BindingContext = m_eds;
         }
 
         async void SaveClicked(object sender, EventArgs e)
         {
             // All ten answers are nullable and must hold a value before anything is written; one
             // missing answer stops the save with a warning.
-            if (!m_av.Laugh.HasValue ||
-                !m_av.Enjoyment.HasValue ||
-                !m_av.Blame.HasValue ||
-                !m_av.Anxious.HasValue ||
-                !m_av.Scared.HasValue ||
-                !m_av.GettingOnTop.HasValue ||
-                !m_av.Sleeping.HasValue ||
-                !m_av.Miserable.HasValue ||
-                !m_av.Crying.HasValue ||
-                !m_av.Harming.HasValue)
+            if (!m_eds.Laugh.HasValue ||
+                !m_eds.Enjoyment.HasValue ||
+                !m_eds.Blame.HasValue ||
+                !m_eds.Anxious.HasValue ||
+                !m_eds.Scared.HasValue ||
+                !m_eds.GettingOnTop.HasValue ||
+                !m_eds.Sleeping.HasValue ||
+                !m_eds.Miserable.HasValue ||
+                !m_eds.Crying.HasValue ||
+                !m_eds.Harming.HasValue)
             {
                 await DisplayAlert("Warning", "Please populate all fields.", "OK");
                 return;
             }
 
-            if (!m_anteNatalID.HasValue)
+            if (!m_edsID.HasValue)
             {
-                var edsA = new EdsAccess();
+                var edsAccess = new EdsAccess();
 
                 // New records are flagged local and linked to the client's ID, row and pregnancy
                 // before the insert.
-                m_av.Local = true;
-                m_av.ClientID = m_client.ClientID;
-                m_av.ClientRowID = m_client.RowId;
-                m_av.PregID = edsA.GetPregIdForClient(m_av.ClientID);
+                m_eds.Local = true;
+                m_eds.ClientID = m_client.ClientID;
+                m_eds.ClientRowID = m_client.RowId;
+                m_eds.PregID = edsAccess.GetPregIdForClient(m_eds.ClientID);
 
-                int rows = await edsA.CreateLocalItemAsync(m_av);
+                int rows = await edsAccess.CreateLocalItemAsync(m_eds);
 
                 if (rows > 0)
                 {
                     // RowId is read only after an insert that reports at least one row; a zero
                     // count keeps the page open with a warning.
-                    NewItemID = m_av.RowId;
+                    NewItemID = m_eds.RowId;
                     IsNewItemCreated = true;
 
                     await Navigation.PopAsync();
@@ -99,8 +100,8 @@ namespace PriviLor.Views
             }
             else
             {
-                var edsA = new EdsAccess();
-                int rows = await edsA.UpdateLocalItemAsync(m_av);
+                var edsAccess = new EdsAccess();
+                int rows = await edsAccess.UpdateLocalItemAsync(m_eds);
 
                 if (rows > 0)
                 {

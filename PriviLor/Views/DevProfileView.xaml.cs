@@ -13,12 +13,12 @@ namespace PriviLor.Views
     {
         int ClientID { get; set;}
 
-        public DevProfileView(Int32 CustClientId)
+        public DevProfileView(Int32 clientId)
         {
             InitializeComponent();
             // Must be set before InitializeItemViews, which builds the view model from this client
             // ID.
-            ClientID = CustClientId;
+            ClientID = clientId;
             InitializeItemViews();
         }
 

@@ -12,7 +12,7 @@ namespace PriviLor.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EditCarePlanView : ContentPage
     {
-        Av_CarePlan _editCarePlan;
+        Av_CarePlan _originalCarePlan;
 
         public EditCarePlanView()
         {
@@ -28,7 +28,7 @@ namespace PriviLor.Views
             {
                 // Snapshot of the entry's original values, used to restore it if saving fails and
                 // for the topic's default comments.
-                _editCarePlan = new Av_CarePlan()
+                _originalCarePlan = new Av_CarePlan()
                 {
                     CPTopic = dataItem.CPTopic,
                     DateDiscussed = dataItem.DateDiscussed,
@@ -44,27 +44,27 @@ namespace PriviLor.Views
 
         async void SaveButtonClicked(object sender, System.EventArgs e)
         {
-            Av_CarePlan _carePlan = BindingContext as Av_CarePlan;
+            Av_CarePlan carePlan = BindingContext as Av_CarePlan;
 
-            _carePlan.DateDiscussed = datePicker.Date;
-            _carePlan.Comments = commentsEditor.Text;
-            _carePlan.Local = true; // indicate the change to the entry
+            carePlan.DateDiscussed = datePicker.Date;
+            carePlan.Comments = commentsEditor.Text;
+            carePlan.Local = true; // indicate the change to the entry
 
             // write the updated data
             try
             {
                 using (var db = new CarePlanAccess())
                 {
-                    await db.UpdateLocalItemAsync(_carePlan);
+                    await db.UpdateLocalItemAsync(carePlan);
                 }
             }
             catch (Exception exc)
             {
                 // Undo the edits on the bound entry so it does not keep values that were never
                 // stored.
-                _carePlan.DateDiscussed = _editCarePlan?.DateDiscussed;
-                _carePlan.Comments = _editCarePlan.Comments;
-                _carePlan.Local = _editCarePlan.Local;
+                carePlan.DateDiscussed = _originalCarePlan?.DateDiscussed;
+                carePlan.Comments = _originalCarePlan.Comments;
+                carePlan.Local = _originalCarePlan.Local;
 
                 await DisplayAlert("Error", exc.Message, "OK");
             }
@@ -86,11 +86,10 @@ namespace PriviLor.Views
         {
             using (LibraryAccess db = new LibraryAccess())
             {
-                List<Av_CarePlanDefaultComment> defcomments = await db.GetCarePlanDefaultCommentsAsync(_editCarePlan.CPTopic);
+                List<Av_CarePlanDefaultComment> defcomments = await db.GetCarePlanDefaultCommentsAsync(_originalCarePlan.CPTopic);
                 // One default comment per line, replacing the current text; comments "A" and "B"
                 // give "A\nB", and no comments give an empty string.
-                String comment = string.Join(System.Environment.NewLine, defcomments.Select(u => u.DefaultComment).ToList());
-                commentsEditor.Text = comment;
+                commentsEditor.Text = string.Join(System.Environment.NewLine, defcomments.Select(u => u.DefaultComment).ToList());
             }
         }
     }

@@ -88,8 +88,7 @@ namespace PriviLor.Views
         {
             if (e.SelectedItem != null)
             {
-                var user = e.SelectedItem as Av_Client;
-                _selectedClient = user;
+                _selectedClient = e.SelectedItem as Av_Client;
 
                 // Setting the text fires TextChanged and refilters, and OnDisappearing keeps this
                 // client only while the text equals its FullName.

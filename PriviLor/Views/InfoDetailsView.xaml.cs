@@ -11,9 +11,8 @@ namespace PriviLor.Views
             InitializeComponent();
          
             // The message is passed through as raw HTML, so its markup is rendered as given.
-            string html = message;
             HtmlWebViewSource htmlsource = new HtmlWebViewSource();
-            htmlsource.Html = html;
+            htmlsource.Html = message;
             myWebView.Source = htmlsource;
         }
     }

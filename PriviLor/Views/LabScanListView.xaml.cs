@@ -74,11 +74,11 @@ namespace PriviLor.Views
         {
             if (m_model != null && lv_LabScan.SelectedItem != null)
             {
-                PreLabScanSingleView pview = new PreLabScanSingleView();
+                PreLabScanSingleView detailPage = new PreLabScanSingleView();
                 // The tapped row becomes the detail page's binding context. A row that is not an
                 // Av_Note gives a null context.
-                pview.BindingContext = e.SelectedItem as Av_Note;
-                await Navigation.PushAsync(pview, true);
+                detailPage.BindingContext = e.SelectedItem as Av_Note;
+                await Navigation.PushAsync(detailPage, true);
                 // Clearing the selection lets the same row be tapped again later. It also raises
                 // ItemSelected once more with a null item, which the SelectedItem null check above
                 // ignores.

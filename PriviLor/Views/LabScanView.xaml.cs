@@ -29,8 +29,8 @@ namespace PriviLor.Views
         /// </summary>
         void TestViewCrash()
         {
-            LabScanViewModel pageModelView = new LabScanViewModel(m_client.ClientID, true);
-            Children.Add((ContentPage)pageModelView.GetCustomeMessageView(null));
+            LabScanViewModel viewModel = new LabScanViewModel(m_client.ClientID, true);
+            Children.Add(viewModel.GetCustomeMessageView(null));
         }
         /// <summary>
         /// Initializes the item views.
@@ -40,12 +40,12 @@ namespace PriviLor.Views
             // The view model is built on a thread-pool task, so the constructor returns before any
             // page exists; the pages are added on the main thread.
             await System.Threading.Tasks.Task.Run(() => {
-                LabScanViewModel pageModelView = new LabScanViewModel(m_client.ClientID, true);
+                LabScanViewModel viewModel = new LabScanViewModel(m_client.ClientID, true);
                 Device.BeginInvokeOnMainThread(() => {
                     // With no notes, a single message page takes their place.
-                    if (pageModelView.Notes.Count() > 0)
+                    if (viewModel.Notes.Count() > 0)
                     {
-                        foreach (Av_Note note in pageModelView.Notes)
+                        foreach (Av_Note note in viewModel.Notes)
                         {
                             Views.LabScanItemView itemView = new LabScanItemView();
                             itemView.BindingContext = note;
@@ -58,9 +58,9 @@ namespace PriviLor.Views
                     }
                     else
                     {
-                        Children.Add((ContentPage)pageModelView.GetCustomeMessageView(null));
+                        Children.Add(viewModel.GetCustomeMessageView(null));
                     }
-                    BindingContext = pageModelView;
+                    BindingContext = viewModel;
                 });
             });
         }

@@ -63,7 +63,7 @@ namespace PriviLor.Views
 
                 if (Device.RuntimePlatform == Device.iOS)
                 {
-                    scrollView.Margin = new Thickness(0, 44, 0, 0);
+                    scrollView.Margin = new Thickness(0, ExpectConstants.ViewTopMarginOniOS, 0, 0);
                 }
 
                 StackLayout stackLayout = new StackLayout()
@@ -78,7 +78,7 @@ namespace PriviLor.Views
                 {
 
 
-                    foreach (Av_Note notes in viewModel.Notes)
+                    foreach (Av_Note note in viewModel.Notes)
                     {
 
                         Grid grid = new Grid();
@@ -106,34 +106,34 @@ namespace PriviLor.Views
                         Label noteTypeLabel = new Label
                         {
                             
-                            Text = notes.NoteTypeDescription
+                            Text = note.NoteTypeDescription
                         };
 
-                        Label noteDate = new Label
+                        Label noteDateLabel = new Label
                         {
                             FontSize=10.0,
                             TextColor = ExpectConstants.LIGHT_TEXT_COLOR,
-                            Text = notes.NoteDate.Value.ToString("dd/MM/yyyy")
+                            Text = note.NoteDate.Value.ToString("dd/MM/yyyy")
                         };
 
-                        Label noteDescription = new Label
+                        Label noteTextLabel = new Label
                         {
                             Style = new Style(typeof(Label)),
                             LineBreakMode = LineBreakMode.WordWrap,
-                            Text = notes.Note,
+                            Text = note.Note,
                         };
 
                         // This makes the style inherit the "DetailsLabel" resource, which is
                         // looked up at runtime.
-                        noteDescription.Style.BaseResourceKey = "DetailsLabel";
+                        noteTextLabel.Style.BaseResourceKey = "DetailsLabel";
 
                         grid.Children.Add(noteTypeLabel, 0, 2, 0, 1);
-                        grid.Children.Add(noteDate, 0, 2, 1, 2);
-                        grid.Children.Add(noteDescription, 0, 2, 2, 3);
+                        grid.Children.Add(noteDateLabel, 0, 2, 1, 2);
+                        grid.Children.Add(noteTextLabel, 0, 2, 2, 3);
                        
 
                         // Only notes not yet synchronised get the edit and delete icons.
-                        if (notes.Local)
+                        if (note.Local)
                         {
 
                             grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
@@ -152,13 +152,13 @@ namespace PriviLor.Views
                             // note's own RowId.
                             deleteImage.GestureRecognizers.Add(new TapGestureRecognizer()
                             {
-                                Command = new Command(() => ItemDeleteClicked(notes.RowId)),
+                                Command = new Command(() => ItemDeleteClicked(note.RowId)),
                                 NumberOfTapsRequired = 1
                             });
 
                             editImage.GestureRecognizers.Add( new TapGestureRecognizer() {
                                 Command = new Command(async () => {
-                                    var noteView = new ComposeNotes(m_client,7,notes.RowId);
+                                    var noteView = new ComposeNotes(m_client,7,note.RowId);
                                     await Navigation.PushAsync(noteView,true);
                                 }),
                                 NumberOfTapsRequired = 1                        

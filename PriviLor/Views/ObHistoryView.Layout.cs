@@ -113,7 +113,7 @@ namespace PriviLor.Views
             grid.Children.Add(multGest);
 
             // Stackview of the texts
-            StackLayout term = new StackLayout()
+            StackLayout terminations = new StackLayout()
             {
                 Orientation = StackOrientation.Vertical,
                 Spacing = 0,
@@ -126,13 +126,13 @@ namespace PriviLor.Views
                     new Label()
                 }
             };
-            Grid.SetRow(term, 1);
+            Grid.SetRow(terminations, 1);
             // Set the textboxes to their binding
-            term.Children[1].SetBinding(Label.TextProperty, "NoOfElecAbortions");
-            term.Children[1].SetDynamicResource(StyleProperty, "DetailsLabel");
+            terminations.Children[1].SetBinding(Label.TextProperty, "NoOfElecAbortions");
+            terminations.Children[1].SetDynamicResource(StyleProperty, "DetailsLabel");
 
             // Add it to the grid
-            grid.Children.Add(term);
+            grid.Children.Add(terminations);
 
             // Stackview of the texts
             StackLayout pregAfter = new StackLayout()
@@ -495,7 +495,7 @@ namespace PriviLor.Views
             grid.Children.Add(depression);
 
             // Stackview of the texts
-            StackLayout ppH = new StackLayout()
+            StackLayout pph = new StackLayout()
             {
                 Orientation = StackOrientation.Vertical,
                 Spacing = 0,
@@ -508,14 +508,14 @@ namespace PriviLor.Views
                     new Label()
                 }
             };
-            Grid.SetRow(ppH, 9);
-            Grid.SetColumn(ppH, 1);
+            Grid.SetRow(pph, 9);
+            Grid.SetColumn(pph, 1);
             // Set the textboxes to their binding
-            ppH.Children[1].SetBinding(Label.TextProperty, new Binding("PPH", converter: (IValueConverter)grid.Resources["intToYesNoConv"]));
-            ppH.Children[1].SetDynamicResource(StyleProperty, "DetailsLabel");
+            pph.Children[1].SetBinding(Label.TextProperty, new Binding("PPH", converter: (IValueConverter)grid.Resources["intToYesNoConv"]));
+            pph.Children[1].SetDynamicResource(StyleProperty, "DetailsLabel");
 
             // Add it to the grid
-            grid.Children.Add(ppH);
+            grid.Children.Add(pph);
 
             // Stackview of the texts
             StackLayout sensitisation = new StackLayout()

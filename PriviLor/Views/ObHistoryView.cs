@@ -3,6 +3,7 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PriviLor.ServiceModels;
+using PriviLor.Shared;
 using PriviLor.ViewModels;
 
 namespace PriviLor.Views
@@ -52,8 +53,8 @@ namespace PriviLor.Views
                 return;
 
             //iOS layout placement depends on library, has to be offset.
-            if (Device.RuntimePlatform.Equals("iOS"))
-                stackLayout.Margin = new Thickness(0, 44, 0, 0);
+            if (Device.RuntimePlatform.Equals(Device.iOS))
+                stackLayout.Margin = new Thickness(0, ExpectConstants.ViewTopMarginOniOS, 0, 0);
 
             // Built here rather than in the constructor, so the data is loaded only on the first
             // appearance; later appearances reuse it.
