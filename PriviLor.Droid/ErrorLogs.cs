@@ -23,8 +23,7 @@ namespace PriviLor.Droid
                     return "";
                 }
 
-                string errorText = File.ReadAllText(errorFilePath);
-                return errorText;
+                return File.ReadAllText(errorFilePath);
             }
         }
 

@@ -24,17 +24,15 @@ namespace PriviLor.Droid
         {
             string dbName = "velnetor.db3";
             string folderName = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
-            string dbPath = Path.Combine(folderName, dbName);
 
-            return dbPath;
+            return Path.Combine(folderName, dbName);
         }
 
         public SQLiteConnection GetConnection()
         {
             string pathToDB = GetDataBasePath();
             // Each call opens a new synchronous connection; the caller owns and must dispose it.
-            var dbConnection = new SQLite.SQLiteConnection(pathToDB, storeDateTimeAsTicks: false);
-            return dbConnection;
+            return new SQLite.SQLiteConnection(pathToDB, storeDateTimeAsTicks: false);
         }
 
         SQLiteAsyncConnection IExpectSqlService.GetAsyncConnection()
@@ -49,8 +47,8 @@ namespace PriviLor.Droid
             // and the process keeps running.
             try
             {
-                var fileName = GetDataBasePath();
-                System.IO.File.Delete(fileName);
+                var databasePath = GetDataBasePath();
+                System.IO.File.Delete(databasePath);
                 // The process is killed straight after the file is deleted, so later code in the
                 // caller never runs.
                 Close_App();
@@ -72,8 +70,7 @@ namespace PriviLor.Droid
             // the same date format.
             var connectionString = new SQLiteConnectionString(pathToDB, storeDateTimeAsTicks:false);
             var conn = new SQLiteConnectionWithLock(connectionString);
-            var dbConnection = new SQLiteAsyncConnection(connectionString);
-            return dbConnection;
+            return new SQLiteAsyncConnection(connectionString);
         });
     }
 }

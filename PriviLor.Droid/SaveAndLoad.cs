@@ -28,10 +28,10 @@ namespace PriviLor.Droid
 	{
         public string LoadClientImageFile(int clientId, int midwifeid)
         {
-            string documentPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
+            string picturesFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
             // The folder name is the two ids joined by "_", so client 12 with midwife 3 gives
             // "12_3", apart from client 1 with midwife 23.
-            string profileFilePath = documentPath + "/" + clientId.ToString() + "_" + midwifeid.ToString() + "/Profile.jpg";
+            string profileFilePath = picturesFolder + "/" + clientId.ToString() + "_" + midwifeid.ToString() + "/Profile.jpg";
             if (System.IO.File.Exists(profileFilePath))
             {
                 return profileFilePath;
@@ -112,17 +112,17 @@ namespace PriviLor.Droid
             {
                 // The picture's parent folder name is reused under MyPictures, so the copy keeps
                 // the same folder name that LoadClientImageFile looks up.
-                var mobileFoldername = Directory.GetParent(filePath);
-                string personalFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
-                var sofistFolder = Path.Combine(personalFolder, mobileFoldername.Name);
+                var sourceFolder = Directory.GetParent(filePath);
+                string picturesFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
+                var sofistFolder = Path.Combine(picturesFolder, sourceFolder.Name);
                 if (!Directory.Exists(sofistFolder))
                 {
                     Directory.CreateDirectory(sofistFolder);
                 }
-                var tempProfilepath = Path.Combine(sofistFolder, Path.GetFileName(filePath));
+                var keptProfilePath = Path.Combine(sofistFolder, Path.GetFileName(filePath));
                 // Overwrites an earlier copy with the same name.
-                System.IO.File.Copy(filePath, tempProfilepath, true);
-                if (System.IO.File.Exists(tempProfilepath))
+                System.IO.File.Copy(filePath, keptProfilePath, true);
+                if (System.IO.File.Exists(keptProfilePath))
                 {
                     // The whole source folder, with anything else in it, is removed once the copy
                     // exists.
@@ -130,7 +130,7 @@ namespace PriviLor.Droid
                 }
 
 
-                Java.IO.File file = new Java.IO.File(tempProfilepath);
+                Java.IO.File file = new Java.IO.File(keptProfilePath);
                 file.SetReadable(true, false);
                 file.SetWritable(true, false);
             }
@@ -154,12 +154,12 @@ namespace PriviLor.Droid
                     file.SetReadable(true, false);
                     // A file URI may not leave the app on Android 7 and later, so the file provider
                     // shares it, as in LoadFile.
-                    Android.Net.Uri uriFileProfile = FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.PackageName + ".fileprovider", file);
-                    Intent intentProfile = new Intent(Intent.ActionView);
-                    intentProfile.SetDataAndType(uriFileProfile, "image/*");
-                    intentProfile.SetFlags(ActivityFlags.GrantReadUriPermission | ActivityFlags.NewDocument | ActivityFlags.NewTask);
+                    Android.Net.Uri fileUri = FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.PackageName + ".fileprovider", file);
+                    Intent viewIntent = new Intent(Intent.ActionView);
+                    viewIntent.SetDataAndType(fileUri, "image/*");
+                    viewIntent.SetFlags(ActivityFlags.GrantReadUriPermission | ActivityFlags.NewDocument | ActivityFlags.NewTask);
                     // Failures to show the viewer are swallowed; the file stays written.
-                    Forms.Context.StartActivity(Intent.CreateChooser(intentProfile, "Select App"));
+                    Forms.Context.StartActivity(Intent.CreateChooser(viewIntent, "Select App"));
                 }
                 catch (Exception)
                 {
@@ -170,18 +170,18 @@ namespace PriviLor.Droid
             return string.Empty;
         }
 
-        public string SaveAttachmentToFile(string filename, byte[] bytes, int m_attachmentId)
+        public string SaveAttachmentToFile(string filename, byte[] bytes, int attachmentId)
         {
-            var personalFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
+            var attachmentFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
             // Each attachment gets its own folder named by its id, so equal file names from
             // different attachments do not clash.
-            personalFolder = Path.Combine(personalFolder, Android.OS.Environment.DirectoryDownloads, m_attachmentId.ToString());
-            if (!Directory.Exists(personalFolder))
+            attachmentFolder = Path.Combine(attachmentFolder, Android.OS.Environment.DirectoryDownloads, attachmentId.ToString());
+            if (!Directory.Exists(attachmentFolder))
             {
-                Directory.CreateDirectory(personalFolder);
+                Directory.CreateDirectory(attachmentFolder);
             }
             // Rejects names such as "../x" that would resolve outside the folder.
-            var filePath = CombineWithinFolder(personalFolder, filename);
+            var filePath = CombineWithinFolder(attachmentFolder, filename);
             System.IO.File.WriteAllBytes(filePath, bytes);
             Java.IO.File file = new Java.IO.File(filePath);
             file.SetReadable(true, false);

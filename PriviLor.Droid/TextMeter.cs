@@ -18,18 +18,18 @@ namespace PriviLor.Droid
 
         public double MeasureTextSize(string text, double width, double fontSize, string fontName = null)
         {
-            TextView tv = new TextView(Application.Context);
-            tv.Typeface = GetTypeface(fontName);
-            tv.SetText(text, TextView.BufferType.Normal);
+            TextView textView = new TextView(Application.Context);
+            textView.Typeface = GetTypeface(fontName);
+            textView.SetText(text, TextView.BufferType.Normal);
             // The font size is taken in pixels, not scaled units.
-            tv.SetTextSize(Android.Util.ComplexUnitType.Px, (float)fontSize);
+            textView.SetTextSize(Android.Util.ComplexUnitType.Px, (float)fontSize);
 
             // AtMost lets the text wrap at the width while the height stays unbounded.
             int widthSpec = View.MeasureSpec.MakeMeasureSpec((int)width, MeasureSpecMode.AtMost);
-            int heigthSpec = View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified);
-            tv.Measure(widthSpec, heigthSpec);
+            int heightSpec = View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified);
+            textView.Measure(widthSpec, heightSpec);
 
-            return tv.MeasuredHeight;
+            return textView.MeasuredHeight;
         }
 
         private Typeface GetTypeface(string fontName)

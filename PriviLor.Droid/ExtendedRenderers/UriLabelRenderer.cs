@@ -39,11 +39,11 @@ namespace PriviLor.Droid.ExtendedRenderers
             var control = Control;
 
             // Type 4 shows the app version and gets no underline or tap handler.
-            if (uriLabel != null && uriLabel.LinkType == 4)
+            if (uriLabel != null && uriLabel.LinkType == (int)PriviLor.ExtendedControls.UriLabel.LinkTypes.About)
             {
                 var context = Forms.Context;
-                string v = context.PackageManager.GetPackageInfo(context.PackageName, Android.Content.PM.PackageInfoFlags.MetaData).VersionName;
-                uriLabel.Text = "v" + v;
+                string versionName = context.PackageManager.GetPackageInfo(context.PackageName, Android.Content.PM.PackageInfoFlags.MetaData).VersionName;
+                uriLabel.Text = "v" + versionName;
                 return;
             }
             else if (uriLabel != null)
@@ -61,8 +61,7 @@ namespace PriviLor.Droid.ExtendedRenderers
         private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             var uriLabel = (PriviLor.ExtendedControls.UriLabel)Element;
-            var control = Control;
-            if (uriLabel.LinkType == 1)
+            if (uriLabel.LinkType == (int)PriviLor.ExtendedControls.UriLabel.LinkTypes.Address)
             {
                 // Type 1 needs an Av_Client binding context; any other context throws here.
                 var address = (uriLabel.BindingContext as Av_Client).ClientAddress;
@@ -88,7 +87,7 @@ namespace PriviLor.Droid.ExtendedRenderers
                 {
                 }
             }
-            else if (uriLabel.LinkType == 3)
+            else if (uriLabel.LinkType == (int)PriviLor.ExtendedControls.UriLabel.LinkTypes.Url)
             {
                 // Open browser
                 var webUri = ServiceUtils.BuildUri(uriLabel.LinkHttp);
@@ -100,7 +99,7 @@ namespace PriviLor.Droid.ExtendedRenderers
                 {
                 }
             }
-            else if (uriLabel.LinkType == 4)
+            else if (uriLabel.LinkType == (int)PriviLor.ExtendedControls.UriLabel.LinkTypes.About)
             {
                 
             }
