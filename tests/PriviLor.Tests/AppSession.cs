@@ -8,6 +8,7 @@ using Microsoft.AspNetCore.Builder;
 using PriviLor.Droid;
 using PriviLor.Interface;
 using PriviLor.Server;
+using PriviLor.Shared;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -198,14 +199,14 @@ namespace PriviLor.Tests
             WaitForMasterPage();
         }
 
-        /// <summary>Taps the menu item with the id.</summary>
-        public void Menu(int id)
+        /// <summary>Taps the menu item that opens the page.</summary>
+        internal void Menu(ExpectConstants.Pages page)
         {
             Pages.MasterPage master = WaitForMasterPage();
             Run(() =>
             {
                 ListView list = ((Views.MenuView)master.Master).ListView;
-                list.SelectedItem = ((IEnumerable<ClientModels.ExpectMenuItem>)list.ItemsSource).First(item => item.Id == id);
+                list.SelectedItem = ((IEnumerable<ClientModels.ExpectMenuItem>)list.ItemsSource).First(item => item.Id == (int)page);
             });
         }
 

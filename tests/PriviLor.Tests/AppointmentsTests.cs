@@ -11,6 +11,7 @@ using PriviLor.ClientModels;
 using PriviLor.DataAccess;
 using PriviLor.Helpers;
 using PriviLor.ServiceModels;
+using PriviLor.Shared;
 using PriviLor.Views;
 using Xamarin.Forms;
 using Xunit;
@@ -34,9 +35,9 @@ namespace PriviLor.Tests
                 JsonNode data = JsonNode.Parse(File.ReadAllText(file));
                 data["Users"][0]["MyAppointments"] = new JsonArray();
                 File.WriteAllText(file, data.ToJsonString());
-                session.Menu(11);
+                session.Menu(ExpectConstants.Pages.SyncPage);
                 session.WaitForAlert("Sync completed");
-                session.Menu(7);
+                session.Menu(ExpectConstants.Pages.AppointmentsPage);
                 session.WaitForPage<AppointmentsView>();
                 Assert.True(session.Run(() => session.Find<Label>("lbNothingToDisplay").IsVisible && !session.Find<ListView>("lv_Appointments").IsVisible));
             }
@@ -154,7 +155,7 @@ namespace PriviLor.Tests
         private static void OpenAppointments(AppSession session)
         {
             session.SignIn();
-            session.Menu(7);
+            session.Menu(ExpectConstants.Pages.AppointmentsPage);
             session.WaitForPage<AppointmentsView>();
         }
 

@@ -9,6 +9,7 @@ using PriviLor.ExtendedControls;
 using PriviLor.Interface;
 using PriviLor.Pages;
 using PriviLor.ServiceModels;
+using PriviLor.Shared;
 using PriviLor.Views;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
@@ -107,7 +108,7 @@ namespace PriviLor.Tests
                 Tap(session, session.Run(() => AppSession.All(page).OfType<UriLabel>().Single()));
                 Assert.Equal("geo:0,0?q=14%20Harbour%20View%20Road,%20Northcote,%20Auckland%200627", FormsApplicationActivity.OpenedUris.Last().OriginalString);
 
-                session.Menu(12);
+                session.Menu(ExpectConstants.Pages.AboutPage);
                 AboutView about = session.WaitForPage<AboutView>();
                 UriLabel[] labels = session.Run(() => AppSession.All(about).OfType<UriLabel>().ToArray());
                 Assert.Equal("v1.0.0", session.Run(() => labels[0].Text));
@@ -122,7 +123,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                session.Menu(2);
+                session.Menu(ExpectConstants.Pages.AntenatalPage);
                 AntenatalListView visits = session.WaitForPage<AntenatalListView>();
                 ListView list = session.Run(() => visits.FindByName<ListView>("lv_Antenatal"));
                 Func<Av_Antenatal> visit = () => list.ItemsSource.Cast<Av_Antenatal>().First();

@@ -11,6 +11,7 @@ using PriviLor.ClientModels;
 using PriviLor.Converters;
 using PriviLor.DataAccess;
 using PriviLor.Helpers;
+using PriviLor.Shared;
 using PriviLor.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -32,7 +33,7 @@ namespace PriviLor.Tests
                 session.WaitFor(() => ServerNotifications().Contains("\"ClientReadTime\":null") ? null : "read", "read mark on the server");
                 session.WaitFor(() => new NotificationAccess().GetFirstNotification()?.ClientReadTime, "read mark on the phone");
 
-                var page = Open<ClientInfoView>(session, 1);
+                var page = Open<ClientInfoView>(session, ExpectConstants.Pages.ClientInfoPage);
                 Assert.Contains("14 Harbour View Road, Northcote, Auckland 0627", Texts(session, page));
                 Assert.Contains("Dr Sarah Patel", Texts(session, page));
 
@@ -49,7 +50,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                Open<AntenatalListView>(session, 2);
+                Open<AntenatalListView>(session, ExpectConstants.Pages.AntenatalPage);
                 var list = session.Find<ListView>("lv_Antenatal");
                 Assert.Equal(new[] { "17/11/2026 Antenatal visit", "20/10/2026 Antenatal visit", "22/09/2026 Antenatal visit", "25/08/2026 Booking visit" }, Cells(session, list));
 
@@ -73,7 +74,7 @@ namespace PriviLor.Tests
                 File.WriteAllText(file, data.ToJsonString());
                 session.SignIn();
 
-                var page = Open<AntenatalListView>(session, 2);
+                var page = Open<AntenatalListView>(session, ExpectConstants.Pages.AntenatalPage);
                 Assert.Equal(new[] { "Nothing to Display" }, Texts(session, page));
             }
         }
@@ -84,7 +85,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                Open<LabScanListView>(session, 3);
+                Open<LabScanListView>(session, ExpectConstants.Pages.LabPage);
                 var list = session.Find<ListView>("lv_LabScan");
                 Assert.Equal(new[] { "24/11/2026 Anatomy scan", "08/09/2026 Dating scan", "03/09/2026 Booking bloods" }, Cells(session, list));
 
@@ -99,7 +100,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                var page = Open<NotesView>(session, 4);
+                var page = Open<NotesView>(session, ExpectConstants.Pages.NotesPage);
                 session.WaitFor(() => page.Content is ScrollView, "notes");
                 Assert.Equal(new[]
                 {
@@ -115,7 +116,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                Open<PostnatalListView>(session, 5);
+                Open<PostnatalListView>(session, ExpectConstants.Pages.PostnatalPage);
                 var list = session.Find<ListView>("lv_Postnatal");
                 Assert.Equal(new[] { "08/04/2024 6 weeks: discharged to Well Child provider Clinic", "12/03/2024 Day 10: back to birth weight, mum well Home", "05/03/2024 Day 3: feeding well, baby 3.32 kg Home" }, Cells(session, list));
 
@@ -134,7 +135,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                Open<CarePlansView>(session, 6);
+                Open<CarePlansView>(session, ExpectConstants.Pages.CarePlanPage);
                 var list = session.Find<ListView>("listView");
                 Assert.Equal(new[]
                 {
@@ -164,7 +165,7 @@ namespace PriviLor.Tests
                 data["Users"][0]["MyCarePlans"][2]["Description"] = null;
                 File.WriteAllText(file, data.ToJsonString());
                 session.SignIn();
-                Open<CarePlansView>(session, 6);
+                Open<CarePlansView>(session, ExpectConstants.Pages.CarePlanPage);
                 Assert.Equal(new[] { "", " To be discussed at the 28 week visit." }, Cells(session, session.Find<ListView>("listView")).Skip(4));
             }
         }
@@ -189,7 +190,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                Open<AttachmentsList>(session, 13);
+                Open<AttachmentsList>(session, ExpectConstants.Pages.AttachmentListPage);
                 var list = session.Find<ListView>("lv_Attachments");
                 Assert.Equal(new[] { "Anatomy scan image 11/24/2026 09:30:00", "Referral letter 09/03/2026 15:00:00" }, Cells(session, list));
 
@@ -219,7 +220,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                Open<AttachmentsList>(session, 13);
+                Open<AttachmentsList>(session, ExpectConstants.Pages.AttachmentListPage);
                 var list = session.Find<ListView>("lv_Attachments");
                 session.Run(() => list.SelectedItem = ((IEnumerable)list.ItemsSource).Cast<object>().ElementAt(1));
                 session.WaitForAlert("INVALID IMAGE");
@@ -239,9 +240,9 @@ namespace PriviLor.Tests
         }
 
         /// <summary>Taps the menu item and waits for its page.</summary>
-        private static T Open<T>(AppSession session, int id) where T : Page
+        private static T Open<T>(AppSession session, ExpectConstants.Pages page) where T : Page
         {
-            session.Menu(id);
+            session.Menu(page);
             return session.WaitForPage<T>();
         }
 

@@ -8,6 +8,7 @@ using PriviLor.DataAccess;
 using PriviLor.Helpers;
 using PriviLor.Interface;
 using PriviLor.Pages;
+using PriviLor.Shared;
 using PriviLor.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -52,7 +53,7 @@ namespace PriviLor.Tests
             {
                 session.SignIn();
                 ChangeMobileOnServer(session, "021 555 0199");
-                session.Menu(11);
+                session.Menu(ExpectConstants.Pages.SyncPage);
                 session.WaitForAlert("Sync completed");
                 session.WaitFor(() => session.Activity.CurrentPage is ClientInfoView page && AppSession.All(page).OfType<Label>().Any(l => l.Text == "021 555 0199"), "the new mobile number");
             }
@@ -65,12 +66,12 @@ namespace PriviLor.Tests
             {
                 session.SignIn();
                 Android.Net.ConnectivityManager.Offline = true;
-                session.Menu(11);
+                session.Menu(ExpectConstants.Pages.SyncPage);
                 session.WaitForAlert("Not connected to internet.Cannot perform sync !");
 
                 Android.Net.ConnectivityManager.Offline = false;
                 RevokeToken();
-                session.Menu(11);
+                session.Menu(ExpectConstants.Pages.SyncPage);
                 session.WaitForAlert("Unable to complete sync, please try logout and login again");
             }
         }
@@ -81,7 +82,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                session.Menu(10);
+                session.Menu(ExpectConstants.Pages.SettingsPage);
                 session.WaitForPage<SettingsView>();
                 ChangeMobileOnServer(session, "021 555 0177");
                 session.ClickText("Sync");
@@ -96,7 +97,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                session.Menu(10);
+                session.Menu(ExpectConstants.Pages.SettingsPage);
                 session.WaitForPage<SettingsView>();
                 FormsApplicationActivity.AlertAnswer = args => false;
                 session.ClickText("Clear login");
@@ -119,7 +120,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                session.Menu(10);
+                session.Menu(ExpectConstants.Pages.SettingsPage);
                 session.WaitForPage<SettingsView>();
                 session.ClickText("Clear database");
                 session.WaitForAlert("Cleared database contents");
@@ -127,7 +128,7 @@ namespace PriviLor.Tests
                 Assert.False(TableExists("Av_Antenatal"));
 
                 // As first written: every menu item first reads the first client, and none is left.
-                Assert.Throws<InvalidOperationException>(() => session.Menu(1));
+                Assert.Throws<InvalidOperationException>(() => session.Menu(ExpectConstants.Pages.ClientInfoPage));
             }
         }
 
@@ -137,7 +138,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                session.Menu(10);
+                session.Menu(ExpectConstants.Pages.SettingsPage);
                 session.WaitForPage<SettingsView>();
                 session.ClickText("Delete database");
                 session.WaitFor(() => Android.OS.Process.KillRequests.Contains(Environment.ProcessId), "the process end");
@@ -157,7 +158,7 @@ namespace PriviLor.Tests
             using (var session = new AppSession())
             {
                 session.SignIn();
-                session.Menu(10);
+                session.Menu(ExpectConstants.Pages.SettingsPage);
                 session.WaitForPage<SettingsView>();
                 session.ClickText("Log off");
                 session.WaitForPage<LoginPage>();
@@ -204,7 +205,7 @@ namespace PriviLor.Tests
                 session.Start();
 
                 // She signs in again without leaving the app, and the next day's sync works.
-                session.Menu(10);
+                session.Menu(ExpectConstants.Pages.SettingsPage);
                 session.WaitForPage<SettingsView>();
                 session.ClickText("Clear login");
                 session.SignIn(false);
